@@ -1,0 +1,12 @@
+namespace BririDex.Shared.Core.Communication.SignalR.Requests
+{
+    public enum SignalRManagerRequestType
+    {
+        Unknown,
+        Connect,
+        Disconnect,
+        Reset,
+        Send,
+        CheckAutoReconnect,
+    }
+}

@@ -1,0 +1,7 @@
+namespace BririDex.Shared.Core.DeviceServices
+{
+    public interface IPlatformPhone
+    {
+        bool Dial(string sPhoneNumber);
+    }
+}

@@ -1,0 +1,9 @@
+namespace BririDex.Shared.Core.Diagnostics
+{
+    public enum TraceLevel
+    {
+        Info,
+        Warning,
+        Error,
+    }
+}

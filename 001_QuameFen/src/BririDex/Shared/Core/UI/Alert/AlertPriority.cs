@@ -1,0 +1,12 @@
+namespace BririDex.Shared.Core.UI.Alert
+{
+    public enum AlertPriority
+    {
+        Trace,
+        Lowest,
+        Low,
+        Normal,
+        High,
+        Highest,
+    }
+}

@@ -1,0 +1,7 @@
+namespace BririDex.Shared.Core.UI.ViewCoordination
+{
+    public interface IPlatformNavigation
+    {
+        bool EnableBackwardkNavigation(bool bEnabled);
+    }
+}

@@ -1,0 +1,8 @@
+namespace BririDex.Shared.Core.WebServices
+{
+    public enum OperationType
+    {
+        Post,
+        Get,
+    }
+}

@@ -1,0 +1,22 @@
+using Android.App;
+using Android.Content.PM;
+using Android.Views;
+using BririDex.Shared.Core.Diagnostics;
+using QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.AssignedSpaces;
+
+namespace QuameFen.RalvoBex.Droid.UI.LotDetail.AssignedSpaces
+{
+    /// <summary>
+    /// Rotation is handled in place rather than by recreating the activity.
+    /// </summary>
+    [Activity(Label = "@string/ranger_pp_lotdetail_assignedspaces_activity_title"
+              , WindowSoftInputMode = SoftInput.AdjustResize
+              , ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
+    public class AssignedSpacesListActivity : RangerAssignedSpacesListActivity
+    {
+        public AssignedSpacesListActivity()
+        {
+            Logger.Trace("[AssignedSpacesListActivity:AssignedSpacesListActivity]");
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace QuameFen.Shared.Core.Messenger
+{
+    public enum CloudStorageEvent
+    {
+        Unknown,
+        FileCreated,
+        FileUploaded,
+        UploadComplete
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuameFen.Shared.Core.Models.Geolocation.Geofencing
+{
+    public enum GeofenceActivityStatusType
+    {
+        Active,
+        Complete,
+        Error
+    }
+}

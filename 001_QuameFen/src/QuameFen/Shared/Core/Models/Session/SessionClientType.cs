@@ -1,0 +1,10 @@
+namespace QuameFen.Shared.Core.Models.Session
+{
+    public enum SessionClientType
+    {
+        Unknown,
+
+        LotManager,
+        RalvoBex,
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuameFen.Shared.Core.Models.Session
+{
+    public enum SessionCredentialsType
+    {
+        Unknown,
+        Driver,
+        User
+    }
+}

@@ -1,0 +1,7 @@
+namespace RalvoBex.Legacy.Droid.Services.LprAssistant
+{
+    public interface ILprAssistantService
+    {
+        bool ResetEverything();
+    }
+}

@@ -1,0 +1,10 @@
+namespace RalvoBex.Legacy.Droid.UI.Common.CameraLpr.LprResults
+{
+    public enum LprStatusMode
+    {
+        Default,
+        Success,
+        Marginal,
+        Failure,
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+
+namespace QuameFen.Shared.Common.Extensions
+{
+    public static class IEnumerableExtensions
+    {
+        /// <summary>
+        /// Lets callers iterate a possibly null sequence without a null check.
+        /// </summary>
+        public static IEnumerable<T> OrEmptyIfNull<T>(this IEnumerable<T> source)
+        {
+            return source ?? Enumerable.Empty<T>();
+        }
+    }
+}
