@@ -32,5 +32,13 @@ namespace QuameFen.Shared.Common.Extensions
 
       return result;
     }
+
+    /// <summary>
+    /// ToJson in debug mode, for trace lines.
+    /// </summary>
+    public static string ToDebugJson(this object o)
+    {
+      return o.ToJson(true);
+    }
   }
 }

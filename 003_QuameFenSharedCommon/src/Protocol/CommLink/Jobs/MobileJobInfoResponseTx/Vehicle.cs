@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+namespace QuameFen.Shared.Common.Protocol.CommLink.Jobs.MobileJobInfoResponseTx
+{
+    /// <summary>
+    /// The &lt;vehicle&gt; part of MobileJobInfoResponse. No caller reads its fields yet.
+    /// </summary>
+    [XmlRoot(ElementName = "vehicle")]
+    public class Vehicle
+    {
+    }
+}
