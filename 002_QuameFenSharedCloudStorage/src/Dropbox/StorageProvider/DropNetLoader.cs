@@ -330,10 +330,10 @@ namespace QuameFen.Shared.CloudStorage.Dropbox.StorageProvider
             DropboxStorageProvider oProvider = await GetDropboxProvider().ConfigureAwait(false);
             if (oProvider != null)
             {
-                // Only StorageResultTypeEnum.Ok counts as success. Every other result maps to
+                // Only StorageResultTypeEnum.Success counts as success. Every other result maps to
                 // false.
                 StorageResultTypeEnum eResult = await oProvider.PutFile(oFile, oCloudFileName).ConfigureAwait(false);
-                if (eResult == StorageResultTypeEnum.Ok)
+                if (eResult == StorageResultTypeEnum.Success)
                 {
                     bSuccess = true;
                 }
