@@ -1,6 +1,4 @@
 using BririDex.Shared.Core.WebServices;
-using BririDex.Shared.Core.WebServices.Common;
-using QuameFen.RalvoBex.Violations.WebServices.Common;
 using QuameFen.Shared.Core.WebServices.Common;
 using BririDex.Shared.Core.Diagnostics;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using QuameFen.Shared.Core.WebServices.Common;
 using BririDex.Shared.Core.WebServices;
-using QuameFen.RalvoBex.Violations.WebServices.Common;
 using BririDex.Shared.Core.Diagnostics;
 using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.Common;
 
