@@ -689,7 +689,6 @@ namespace QuameFen.Stubs.Server
                 foreach (var f in new[] { "LotID", "PropertyName", "PhysicalAddress", "ParkingGarageFlag", "ParkingGarageHeightFeet", "ParkingGarageHeightInches" }) c[f] = full[f];
                 c["LotName"] = lot["Name"];
             }
-            c["UnassignmentRequested"] = false;
             return c;
         }
 

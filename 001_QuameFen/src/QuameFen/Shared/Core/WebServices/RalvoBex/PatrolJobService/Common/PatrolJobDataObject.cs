@@ -4,8 +4,8 @@ using BririDex.Shared.Core.WebServices;
 namespace QuameFen.Shared.Core.WebServices.RalvoBex.PatrolJobService.Common
 {
     /// <summary>
-    /// One patrol job (a lot to patrol) as the host sends it. Status is the job's status code;
-    /// UnassignmentRequested is set once the driver asked to be taken off the job.
+    /// One patrol job (a lot to patrol) as the host sends it. Status is the job's status code,
+    /// AssignedUsername the driver patrolling it (empty when nobody is).
     /// </summary>
     public class PatrolJobDataObject : BaseJsonObject
     {
@@ -27,7 +27,6 @@ namespace QuameFen.Shared.Core.WebServices.RalvoBex.PatrolJobService.Common
         public int? ParkingGarageHeightInches { get; set; }
         public DateTime ReceivedDate { get; set; }
         public string AssignedUsername { get; set; }
-        public bool UnassignmentRequested { get; set; }
         public bool IsDeleted { get; set; }
     }
 }
