@@ -134,7 +134,7 @@ namespace QuameFen.Stubs.Server
             if (existing != null)
             {
                 var dup = Error(ERROR_DUPLICATE, "That ticket/opportunity/violation already exists. Please select the existing entry.");
-                dup["Context"] = Context(existing, session);
+                dup["Context"] = Context(existing);
                 return dup;
             }
 
@@ -144,7 +144,7 @@ namespace QuameFen.Stubs.Server
             {
                 return Ok(new JObject
                 {
-                    ["Context"] = new JObject { ["ID"] = 0, ["Status"] = "DISALLOWED", ["SessionID"] = session["SessionID"], ["ClientToken"] = sToken },
+                    ["Context"] = new JObject { ["ID"] = 0, ["Status"] = "DISALLOWED" },
                     ["Display"] = new JArray($"{sLicense} holds a valid {(Bool(permit, "GuestFlag") ? "guest permit" : "permit")} for {lot["Name"]}."),
                 });
             }
@@ -165,7 +165,7 @@ namespace QuameFen.Stubs.Server
             };
             SetVehicle(v, req);
             ((JArray)data["violations"]).Add(v);
-            return Ok(new JObject { ["Context"] = Context(v, session), ["Display"] = new JArray() });
+            return Ok(new JObject { ["Context"] = Context(v), ["Display"] = new JArray() });
         }
 
         private JObject SaveViolationStatus(JObject req)
@@ -178,7 +178,7 @@ namespace QuameFen.Stubs.Server
             v["statusTime"] = Date(req, "statusTime") ?? DateTime.UtcNow;
             v["driverNotes"] = Str(req, "driverNotes") ?? v["driverNotes"];
             if (sStatus == "WARNING") v["warningTagTime"] = v["statusTime"];
-            return Ok(new JObject { ["Context"] = Context(v, session), ["Display"] = new JArray() });
+            return Ok(new JObject { ["Context"] = Context(v), ["Display"] = new JArray() });
         }
 
         private JObject UpdateViolation(JObject req)
@@ -194,7 +194,7 @@ namespace QuameFen.Stubs.Server
                 v["caseNumber"] = Str(req, "caseNumber");
                 v["caseNumberTime"] = DateTime.UtcNow;
             }
-            return Ok(new JObject { ["Context"] = Context(v, null), ["Display"] = new JArray() });
+            return Ok(new JObject { ["Context"] = Context(v), ["Display"] = new JArray() });
         }
 
         private JObject SaveDocumentReference(JObject req)
@@ -213,7 +213,7 @@ namespace QuameFen.Stubs.Server
                 ["description"] = Str(req, "description"), ["label"] = Str(req, "label"), ["sessionID"] = session["SessionID"],
             });
             v["documentsAvailableFlag"] = true;
-            return Ok(new JObject { ["Context"] = Context(v, session), ["Display"] = new JArray() });
+            return Ok(new JObject { ["Context"] = Context(v), ["Display"] = new JArray() });
         }
 
         private JObject HandleTowJobStatus(JObject req)
@@ -627,9 +627,9 @@ namespace QuameFen.Stubs.Server
 
         private JObject LotByCompanyLotID(JObject session, long lCompanyLotID) => CompanyLots(session).FirstOrDefault(l => (long)l["CompanyLotID"] == lCompanyLotID);
 
-        private static JObject Context(JObject v, JObject session) => new JObject
+        private static JObject Context(JObject v) => new JObject
         {
-            ["ID"] = v["violationID"], ["Status"] = v["status"], ["SessionID"] = session?["SessionID"] ?? v["sessionID"], ["ClientToken"] = v["clientToken"],
+            ["ID"] = v["violationID"], ["Status"] = v["status"],
         };
 
         private static void SetVehicle(JObject v, JObject req)

@@ -20,10 +20,6 @@ namespace QuameFen.Shared.Core.WebServices.Common
 
         public string Latitude { get; set; }
         public string Longitude { get; set; }
-        public string Altitude { get; set; }
-        public string Speed { get; set; }
-        public string Direction { get; set; }
-        public string HorizontalUncert { get; set; }
         public string GpsTime { get; set; }
 
         public GPSDataObject ()
@@ -37,25 +33,12 @@ namespace QuameFen.Shared.Core.WebServices.Common
         {
             if( bFromCurrentPosition )
             {
-                IGeolocationPosition oPosition = null;
-
-                try
-                {
-                    oPosition = CurrentPosition?.Invoke();
-                }
-                catch( Exception )
-                {
-                    oPosition = null;
-                }
+                IGeolocationPosition oPosition = CurrentPosition?.Invoke();
 
                 if( ( oPosition != null ) && oPosition.IsValid )
                 {
                     Latitude = oPosition.Latitude.ToString( "0.000000", CultureInfo.InvariantCulture );
                     Longitude = oPosition.Longitude.ToString( "0.000000", CultureInfo.InvariantCulture );
-                    Altitude = oPosition.Altitude.ToString( "0.0", CultureInfo.InvariantCulture );
-                    Speed = oPosition.Speed.ToString( "0.0", CultureInfo.InvariantCulture );
-                    Direction = oPosition.Heading.ToString( "0.0", CultureInfo.InvariantCulture );
-                    HorizontalUncert = oPosition.Accuracy.ToString( "0.0", CultureInfo.InvariantCulture );
                     GpsTime = oPosition.Timestamp.UtcDateTime.ToString( "yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture );
                 }
             }

@@ -1,12 +1,11 @@
 using System;
-using BririDex.Shared.Core.WebServices;
 
 namespace QuameFen.Shared.Core.WebServices.Common
 {
     /// <summary>
     /// Base of every Ranger service: a service sets its ASMX address in ServiceUrlSegment and a
-    /// method sets its name in MethodUrlSegment. Calls are JSON POSTs without authentication; the
-    /// session travels in the payloads.
+    /// method sets its name in MethodUrlSegment. Calls are JSON POSTs (ServiceInvoker); the session
+    /// travels in the payloads.
     /// </summary>
     public class RangerService
     {
@@ -23,15 +22,6 @@ namespace QuameFen.Shared.Core.WebServices.Common
 
         protected string ServiceUrlSegment { get; set; }
         protected string MethodUrlSegment { get; set; }
-
-        public OperationType Operation { get; protected set; }
-        public AuthenticationType Authentication { get; protected set; }
-
-        public RangerService ()
-        {
-            Operation = OperationType.Post;
-            Authentication = AuthenticationType.None;
-        }
 
         public string GetUrl ()
         {

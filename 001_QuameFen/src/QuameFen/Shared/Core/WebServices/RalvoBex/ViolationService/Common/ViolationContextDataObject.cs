@@ -10,7 +10,5 @@ namespace QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.Common
     {
         public long ID { get; set; }
         public string Status { get; set; }
-        public long SessionID { get; set; }
-        public string ClientToken { get; set; }
     }
 }
