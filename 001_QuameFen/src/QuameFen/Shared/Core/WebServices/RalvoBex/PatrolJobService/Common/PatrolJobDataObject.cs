@@ -5,7 +5,8 @@ namespace QuameFen.Shared.Core.WebServices.RalvoBex.PatrolJobService.Common
 {
     /// <summary>
     /// One patrol job (a lot to patrol) as the host sends it. Status is the job's status code,
-    /// AssignedUsername the driver patrolling it (empty when nobody is).
+    /// AssignedUsername the driver patrolling it (empty when nobody is), UnassignmentRequested
+    /// whether that driver asked to be taken off it.
     /// </summary>
     public class PatrolJobDataObject : BaseJsonObject
     {
@@ -27,6 +28,7 @@ namespace QuameFen.Shared.Core.WebServices.RalvoBex.PatrolJobService.Common
         public int? ParkingGarageHeightInches { get; set; }
         public DateTime ReceivedDate { get; set; }
         public string AssignedUsername { get; set; }
+        public bool UnassignmentRequested { get; set; }
         public bool IsDeleted { get; set; }
     }
 }
