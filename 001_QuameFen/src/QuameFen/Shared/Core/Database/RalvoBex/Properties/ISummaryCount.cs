@@ -8,7 +8,7 @@ namespace QuameFen.Shared.Core.Database.RalvoBex.Properties
     /// </summary>
     public interface ISummaryCount
     {
-        long CompanyLotId { get; set; }
+        long CompanyLotID { get; set; }
 
         long SummaryCountWaiting { get; set; }
         long SummaryCountViolation { get; set; }
