@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using BririDex.Shared.Core.Database;
+using Xunit;
+
+namespace QuameFen.Tests.Database
+{
+    /// <summary>
+    /// The data models share one current database, so the tests that use it run one at a time.
+    /// </summary>
+    [CollectionDefinition("Database", DisableParallelization = true)]
+    public class DatabaseCollection
+    {
+    }
+
+    /// <summary>
+    /// The app's database in a folder of its own, removed afterwards.
+    /// </summary>
+    public sealed class TempDatabase : IDisposable
+    {
+        private readonly string m_sFolder = Path.Combine(Path.GetTempPath(), "qf-db-" + Guid.NewGuid().ToString("N"));
+
+        public DatabaseManager Manager { get; }
+
+        public TempDatabase()
+        {
+            Manager = new DatabaseManager(Path.Combine(m_sFolder, "RalvoBex"));
+        }
+
+        public void Dispose()
+        {
+            Manager.Connection.CloseAsync().Wait();
+            Directory.Delete(m_sFolder, true);
+        }
+    }
+}
