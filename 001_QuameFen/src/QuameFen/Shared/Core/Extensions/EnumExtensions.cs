@@ -1,0 +1,19 @@
+using System;
+
+namespace QuameFen.Shared.Core.Extensions
+{
+    public static class EnumExtensions
+    {
+        /// <summary>
+        /// Returns the member declared after this one, wrapping from the last member back to the
+        /// first. A value that is not a declared member also gives the first member.
+        /// </summary>
+        public static T Next<T>(this T value) where T : struct, Enum
+        {
+            T[] aValues = Enum.GetValues<T>();
+            int iIndex = Array.IndexOf(aValues, value);
+
+            return aValues[(iIndex + 1) % aValues.Length];
+        }
+    }
+}
