@@ -30,14 +30,7 @@ namespace QuameFen.Shared.Core.Models.AppAlerts
                 var oAppAlertDataModel = TinyIoCContainer.Current.Resolve<AppAlertDataModel>();
                 if (oAppAlertDataModel != null)
                 {
-                    AppAlert oAppAlert = new AppAlert
-                    {
-                        Title = sTitle,
-                        Message = sMessage,
-                        CreatedDate = DateTime.Now
-                    };
-
-                    bSuccess = await oAppAlertDataModel.InsertAppAlert(oAppAlert);
+                    bSuccess = await oAppAlertDataModel.InsertAppAlert(sTitle, sMessage);
                 }
             }
             catch (Exception oException)

@@ -30,16 +30,7 @@ namespace QuameFen.Shared.Core.Models.AppEvents
                 var oAppEventDataModel = TinyIoCContainer.Current.Resolve<AppEventDataModel>();
                 if (oAppEventDataModel != null)
                 {
-                    AppEvent oAppEvent = new AppEvent
-                    {
-                        Title = sTitle,
-                        Message = sMessage,
-                        Category = eCategory,
-                        Priority = ePriority,
-                        CreatedDate = DateTime.Now
-                    };
-
-                    bSuccess = await oAppEventDataModel.InsertAppEvent(oAppEvent);
+                    bSuccess = await oAppEventDataModel.InsertAppEvent(sTitle, sMessage, eCategory, ePriority);
                 }
             }
             catch (Exception oException)

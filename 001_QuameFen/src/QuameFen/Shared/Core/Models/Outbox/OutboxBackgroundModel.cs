@@ -3,11 +3,14 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
+using BririDex.Shared.Core.Database;
 using BririDex.Shared.Core.Database.Outbox;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.Messenger;
 
 using Newtonsoft.Json;
+
+using SQLite;
 
 using TinyIoC;
 
@@ -32,6 +35,7 @@ namespace QuameFen.Shared.Core.Models.Outbox
         private readonly SemaphoreSlim m_oSendLock = new SemaphoreSlim(1, 1);
         private CancellationTokenSource m_oWakeUp = new CancellationTokenSource();
         private bool m_bRunning;
+        private DatabaseManager m_oTableCreatedFor;
 
         /// <summary>
         /// Wait before another pass when a send failed.
@@ -112,11 +116,8 @@ namespace QuameFen.Shared.Core.Models.Outbox
 
             try
             {
-                var oOutboxDataModel = TinyIoCContainer.Current.Resolve<OutboxDataModel>();
-                if (oOutboxDataModel != null)
-                {
-                    iCount = await oOutboxDataModel.CountMessages();
-                }
+                SQLiteAsyncConnection oConn = await GetConnection();
+                iCount = await oConn.Table<OutboxMessage>().CountAsync();
             }
             catch (Exception oException)
             {
@@ -201,8 +202,8 @@ namespace QuameFen.Shared.Core.Models.Outbox
             await m_oSendLock.WaitAsync();
             try
             {
-                var oOutboxDataModel = TinyIoCContainer.Current.Resolve<OutboxDataModel>();
-                List<OutboxMessage> oMessages = await oOutboxDataModel.QueryMessagesByPriority();
+                SQLiteAsyncConnection oConn = await GetConnection();
+                List<OutboxMessage> oMessages = await oConn.Table<OutboxMessage>().OrderBy(m => m.Priority).ThenBy(m => m.OutboxMessageInternalID).ToListAsync();
 
                 Logger.Trace("[OutboxBackgroundModel:SendPendingMessages] Count=" + (oMessages?.Count ?? 0).ToString());
 
@@ -230,15 +231,11 @@ namespace QuameFen.Shared.Core.Models.Outbox
 
                     if (bSent)
                     {
-                        await oOutboxDataModel.DeleteMessage(oOutboxMessage);
+                        await oConn.DeleteAsync(oOutboxMessage);
                     }
                     else
                     {
-                        oOutboxMessage.RetryCount++;
-                        oOutboxMessage.LastAttemptDate = DateTime.Now;
-                        await oOutboxDataModel.UpdateMessage(oOutboxMessage);
-
-                        Logger.Trace("[OutboxBackgroundModel:SendPendingMessages] NOT SENT, retry later. RetryCount=" + oOutboxMessage.RetryCount.ToString());
+                        Logger.Trace("[OutboxBackgroundModel:SendPendingMessages] NOT SENT, retry later: " + oOutboxMessage.MessageTypeName);
                         bEmptied = false;
                         break;
                     }
@@ -259,9 +256,25 @@ namespace QuameFen.Shared.Core.Models.Outbox
 
         private async Task<bool> InsertMessage(OutboxMessage oOutboxMessage)
         {
-            var oOutboxDataModel = TinyIoCContainer.Current.Resolve<OutboxDataModel>();
+            SQLiteAsyncConnection oConn = await GetConnection();
 
-            return await oOutboxDataModel.InsertMessage(oOutboxMessage);
+            return (await oConn.InsertAsync(oOutboxMessage)) == 1;
+        }
+
+        /// <summary>
+        /// The outbox table lives on the connection the data models share; it is created on the
+        /// first use of each database.
+        /// </summary>
+        private async Task<SQLiteAsyncConnection> GetConnection()
+        {
+            DatabaseManager oManager = DatabaseManager.Current;
+            if (!ReferenceEquals(m_oTableCreatedFor, oManager))
+            {
+                await oManager.Connection.CreateTableAsync<OutboxMessage>();
+                m_oTableCreatedFor = oManager;
+            }
+
+            return oManager.Connection;
         }
     }
 }

@@ -27,5 +27,11 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.AssignedSpaces
         /// </summary>
         [Description("Plate (Z-A)")]
         LicensePlateDescending,
+
+        /// <summary>
+        /// The order used when none is stored: Space Ascending
+        /// </summary>
+        [Description("Space (A-Z)")]
+        Default = SpaceAscending,
     }
 }
