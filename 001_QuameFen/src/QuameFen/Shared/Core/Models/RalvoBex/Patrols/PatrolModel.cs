@@ -434,6 +434,16 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
             return bSuccess;
         }
 
+        /// <summary>
+        /// A job belongs on the device while it is live and assigned to the logged-in user.
+        /// </summary>
+        protected async Task<bool> IsAssignedToThisDriver(PatrolJobDataObject oJob)
+        {
+            string sUsername = await GetConfigurationValue<string>("Username");
+
+            return (oJob != null) && !oJob.IsDeleted && string.Equals(oJob.AssignedUsername, sUsername, StringComparison.OrdinalIgnoreCase);
+        }
+
         protected static Patrol PatrolConverter(PatrolJobDataObject oJob)
         {
             return new Patrol
@@ -561,7 +571,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
         }
 
         /// <summary>
-        /// The host took the patrol back unless it still lists it as assigned.
+        /// The host took the patrol back unless it still lists it as assigned to this driver.
         /// </summary>
         protected async Task<bool> OutboxPatrolUnassigned(RequestCancellationResponsePayload oResponsePayload, PatrolOutboxContext oOutboxContext)
         {
@@ -571,7 +581,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
             if (oPatrolDataModel != null)
             {
                 PatrolJobDataObject oJob = oResponsePayload.PatrolJobs?.FirstOrDefault(j => j.PatrolJobID == oOutboxContext.PatrolJobID);
-                if ((oJob == null) || oJob.IsDeleted)
+                if (await IsAssignedToThisDriver(oJob) == false)
                 {
                     bSuccess = await oPatrolDataModel.DeletePatrol(oOutboxContext.PatrolJobID);
                 }
@@ -596,7 +606,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
             if (oPatrolDataModel != null)
             {
                 PatrolJobDataObject oJob = oResponsePayload.PatrolJobs?.FirstOrDefault();
-                if ((oJob == null) || oJob.IsDeleted)
+                if (await IsAssignedToThisDriver(oJob) == false)
                 {
                     bSuccess = await oPatrolDataModel.DeletePatrol(oOutboxContext.PatrolJobID);
                 }
