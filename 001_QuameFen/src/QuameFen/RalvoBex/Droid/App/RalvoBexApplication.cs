@@ -85,6 +85,7 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
         // same instance.
         TinyIoCContainer.Current.Register<PushBackgroundModel>(new PushBackgroundModel());
         TinyIoCContainer.Current.Register<DropboxBackgroundModel>(new DropboxBackgroundModel("dropthumb://"));
+        TinyIoCContainer.Current.Register<PatrolBackgroundModel>(new PatrolBackgroundModel());
 
         // Each outbox sender is registered under the full type name of its message, so that name
         // selects PatrolModel, ViolationModel or LprAssistantModel for a message. A second
@@ -94,6 +95,7 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
         TinyIoCContainer.Current.Register<IOutboxSender, PatrolModel>(typeof(PatrolUnassignedOutboxMessage).FullName);
         TinyIoCContainer.Current.Register<IOutboxSender, PatrolModel>(typeof(PatrolStatusUpdateOutboxMessage).FullName);
         TinyIoCContainer.Current.Register<IOutboxSender, PatrolModel>(typeof(PatrolAssignmentRequestOutboxMessage).FullName);
+        TinyIoCContainer.Current.Register<IOutboxSender, PatrolModel>(typeof(PatrolAutoAssignmentRequestOutboxMessage).FullName);
 
         TinyIoCContainer.Current.Register<IOutboxSender, ViolationModel>(typeof(ViolationStatusUpdateOutboxMessage).FullName);
         TinyIoCContainer.Current.Register<IOutboxSender, ViolationModel>(typeof(ViolationCreatedOutboxMessage).FullName);

@@ -209,8 +209,16 @@ namespace QuameFen.Shared.Core.Models.Outbox
 
                 foreach (OutboxMessage oOutboxMessage in oMessages ?? new List<OutboxMessage>())
                 {
-                    IOutboxSender oSender;
-                    if (!TinyIoCContainer.Current.TryResolve<IOutboxSender>(oOutboxMessage.MessageTypeName, out oSender))
+                    IOutboxSender oSender = null;
+                    try
+                    {
+                        oSender = TinyIoCContainer.Current.Resolve<IOutboxSender>(oOutboxMessage.MessageTypeName);
+                    }
+                    catch (TinyIoCResolutionException)
+                    {
+                    }
+
+                    if (oSender == null)
                     {
                         // Nothing can ever send it; it stays for the log but does not hold up
                         // the others.

@@ -14,6 +14,7 @@ using TinyIoC;
 
 using QuameFen.Shared.Core.Database.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Database.RalvoBex.Properties;
+using QuameFen.Shared.Core.Extensions;
 using QuameFen.Shared.Core.Models.Common;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols.OutboxMessages;
