@@ -464,8 +464,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
                 ParkingGarageFlag = oJob.ParkingGarageFlag,
                 ParkingGarageHeightFeet = oJob.ParkingGarageHeightFeet,
                 ParkingGarageHeightInches = oJob.ParkingGarageHeightInches,
-                ReceivedDate = oJob.ReceivedDate.ToLocalTime(),
-                UnassignmentRequestedFlag = oJob.UnassignmentRequested
+                ReceivedDate = oJob.ReceivedDate.ToLocalTime()
             };
         }
 
