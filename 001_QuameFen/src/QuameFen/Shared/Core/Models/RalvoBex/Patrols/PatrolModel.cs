@@ -464,7 +464,8 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
                 ParkingGarageFlag = oJob.ParkingGarageFlag,
                 ParkingGarageHeightFeet = oJob.ParkingGarageHeightFeet,
                 ParkingGarageHeightInches = oJob.ParkingGarageHeightInches,
-                ReceivedDate = oJob.ReceivedDate.ToLocalTime()
+                ReceivedDate = oJob.ReceivedDate.ToLocalTime(),
+                UnassignmentRequestedFlag = oJob.UnassignmentRequested
             };
         }
 
