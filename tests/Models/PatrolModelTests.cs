@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuameFen.Shared.Core.Models.RalvoBex.AssignedSpaces;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
+using QuameFen.Shared.Core.Models.Session;
 using Xunit;
 
 namespace QuameFen.Tests.Models
@@ -52,6 +53,22 @@ namespace QuameFen.Tests.Models
             Assert.Equal(0, await database.Outbox.GetPendingMessageCount());
             Assert.False(await patrols.IsPatrolAssigned(patrol.PatrolJobID));
             Assert.True(await patrols.IsPatrolUnassignedOrRequestedUnassigned(patrol.PatrolJobID));
+        }
+
+        [Fact]
+        public async Task A_request_the_host_answers_with_an_error_leaves_the_outbox()
+        {
+            await ModelsDatabase.LogIn();
+            Assert.True(await new PatrolModel().RequestPatrolAssignment(2001));
+            Assert.True(await database.Outbox.SendPendingMessages());
+
+            // Another driver of the company asks for the same lot: the host refuses it for good.
+            Assert.True((await new SessionModel().Login("spotter1", "spotter123", SessionClientType.RalvoBex)).Success);
+            Assert.True(await new PatrolModel().RequestPatrolAssignment(2001));
+
+            Assert.True(await database.Outbox.SendPendingMessages());
+            Assert.Equal(0, await database.Outbox.GetPendingMessageCount());
+            Assert.False(await new PatrolModel().IsLotAssigned(2001));
         }
 
         [Fact]

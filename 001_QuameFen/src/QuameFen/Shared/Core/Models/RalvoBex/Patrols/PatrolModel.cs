@@ -519,8 +519,9 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
         }
 
         /// <summary>
-        /// Sends the stored request. A host rejection is reported and the message dropped; on
-        /// success onSuccess applies the answer locally. Anything else leaves the message queued.
+        /// Sends the stored request. A host rejection or error answer is reported and the message
+        /// dropped; on success onSuccess applies the answer locally. A host that could not be
+        /// reached leaves the message queued.
         /// </summary>
         protected async Task<OutboxResult> Send<TRequest, TRequestPayload, TResponse, TResponsePayload, TService>(OutboxMessage oOutboxMessage, Func<TResponsePayload, PatrolOutboxContext, Task<bool>> onSuccess)
             where TRequest : RangerRequest<TRequestPayload>, new()
@@ -552,7 +553,10 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
                 });
                 oMetaData = oResult.TransactionMetaData;
 
-                if (oResult.IsHostTransactionRejected() == true)
+                // The host refused the call, or answered it with an error (a lot patrolled by
+                // another driver, a patrol no longer this driver's): sending it again would get
+                // the same answer, so it is reported and dropped.
+                if ((oResult.IsHostTransactionRejected() == true) || ((oResult.Executed == true) && (oResult.Success == false) && (oResult.ErrorCode > 0)))
                 {
                     NotifyHostTransactionRejected(oResult);
 
