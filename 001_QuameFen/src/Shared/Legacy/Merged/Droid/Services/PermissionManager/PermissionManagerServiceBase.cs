@@ -50,6 +50,8 @@ namespace Shared.Legacy.Merged.Droid.Services.PermissionManager
             return result;
         }
 
+        public abstract Task<PermissionStatus> CheckAndRequestPermission<TPermission>((string, string) rationale = default) where TPermission : Xamarin.Essentials.Permissions.BasePermission, new();
+
         public virtual Task<PermissionLocationAccuracyStatus> CheckPermissionLocationAccuracy()
         {
             return Task.FromResult(PermissionLocationAccuracyStatus.Unknown);
