@@ -34,7 +34,8 @@ namespace Android.Runtime
                 names.Clear(); ids.Clear(); values.Clear(); files.Clear(); builtInLayouts.Clear();
                 ResourceFolder = null;
                 foreach (var nested in typeof(Android.Resource).GetNestedTypes())
-                    RegisterClassFields(nested, "android:");
+                    foreach (var f in nested.GetFields(BindingFlags.Public | BindingFlags.Static))
+                        Register((int)f.GetValue(null), TypeName(nested.Name), "android:" + FrameworkName(f.Name));
                 values["string/android:ok"] = "OK";
                 values["string/android:cancel"] = "Cancel";
                 values["string/android:yes"] = "Yes";
@@ -46,6 +47,24 @@ namespace Android.Runtime
                 builtInLayouts["android:simple_dropdown_item_1line"] = oneText;
                 builtInLayouts["android:simple_list_item_2"] = "<LinearLayout xmlns:android=\"http://schemas.android.com/apk/res/android\"><TextView android:id=\"@android:id/text1\" /><TextView android:id=\"@android:id/text2\" /></LinearLayout>";
             }
+        }
+
+        /// <summary>android.R's own spelling of a binding name: SimpleListItem1 -> simple_list_item_1, Text1 -> text1.</summary>
+        static string FrameworkName(string bindingName)
+        {
+            switch (bindingName)
+            {
+                case "SimpleListItem1": return "simple_list_item_1";
+                case "SimpleListItem2": return "simple_list_item_2";
+                case "SimpleDropDownItem1Line": return "simple_dropdown_item_1line";
+            }
+            var sb = new StringBuilder();
+            foreach (var c in bindingName)
+            {
+                if (char.IsUpper(c) && sb.Length > 0) sb.Append('_');
+                sb.Append(char.ToLowerInvariant(c));
+            }
+            return sb.ToString();
         }
 
         static string TypeName(string className)
@@ -121,6 +140,7 @@ namespace Android.Runtime
                         if (dot > 0) name = name.Substring(0, dot);
                         var key = type + "/" + name;
                         if (!files.ContainsKey(key) || !qualified) files[key] = file;
+                        GetId(type, name, true);
                         if (type == "layout" || type == "menu") ScanIds(file);
                     }
                 }
