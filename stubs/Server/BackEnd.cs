@@ -43,7 +43,7 @@ namespace QuameFen.Stubs.Server
         public BackEnd(string sDataJson)
         {
             data = JObject.Parse(sDataJson, new JsonLoadSettings());
-            foreach (var name in new[] { "users", "companies", "properties", "lots", "permits", "assignedSpaces", "violationTypes", "violations", "patrols", "messages", "documents" })
+            foreach (var name in new[] { "users", "companies", "properties", "lots", "permits", "assignedSpaces", "violationTypes", "violations", "patrols", "messages", "documents", "supplementalData" })
             {
                 if (data[name] == null) data[name] = new JArray();
             }
@@ -61,6 +61,7 @@ namespace QuameFen.Stubs.Server
                 ["violationService/handleTowJobStatus"] = HandleTowJobStatus,
                 ["violationService/validate"] = ValidateViolation,
                 ["violationService/getViolationByID"] = GetViolationByID,
+                ["violationService/saveSupplementalData"] = SaveSupplementalData,
                 ["lotService/listDeviceConfigBySessionAndLot"] = ListDeviceConfig,
                 ["lotService/listActiveAllowlistByLot"] = r => ListPermits(r, p => IsActive(p)),
                 ["lotService/listAllowlistByLot"] = r => ListPermits(r, p => true),
@@ -273,6 +274,37 @@ namespace QuameFen.Stubs.Server
         {
             if (!Violation(req, "ID", out var v, out var error)) return error;
             return Ok(new JObject { ["Violations"] = new JArray(v.DeepClone()) });
+        }
+
+        /// <summary>
+        /// The LPR assistant's record of a vehicle: the confirmed plate, what recognition read, and
+        /// the pictures (base64 JPEG), kept with the session that sent them.
+        /// </summary>
+        private JObject SaveSupplementalData(JObject req)
+        {
+            if (!Session(req, out var session, out var error)) return error;
+            string sLicense = Plate(Str(req, "License")), sState = Str(req, "LicenseState")?.Trim().ToUpperInvariant() ?? "";
+            if (sLicense == "" || sState == "") return Error(ERROR_BAD_REQUEST, "A license plate and state are required.");
+
+            var images = (Token(req, "Images") as JArray ?? new JArray()).Select(t => (string)t).ToList();
+            foreach (string sImage in images)
+            {
+                byte[] bytes;
+                try { bytes = Convert.FromBase64String(sImage ?? ""); }
+                catch (FormatException) { bytes = new byte[0]; }
+                if (bytes.Length < 3 || bytes[0] != 0xFF || bytes[1] != 0xD8) return Error(ERROR_BAD_REQUEST, "Each image must be a base64 JPEG.");
+            }
+            int iLprImageIndex = (int)Long(req, "LprImageIndex");
+            if (iLprImageIndex >= images.Count) return Error(ERROR_BAD_REQUEST, "The LPR image index names no image.");
+
+            ((JArray)data["supplementalData"]).Add(new JObject
+            {
+                ["sessionID"] = session["SessionID"], ["username"] = session["Username"], ["license"] = sLicense, ["licenseState"] = sState,
+                ["location"] = Str(req, "Location"), ["isTagged"] = Bool(req, "IsTagged"), ["driverNotes"] = Str(req, "DriverNotes"),
+                ["lprLicense"] = Str(req, "LprLicense"), ["lprLicenseState"] = Str(req, "LprLicenseState"), ["lprImageIndex"] = iLprImageIndex,
+                ["imageCount"] = images.Count, ["GPS"] = (Token(req, "GPS") as JObject)?.DeepClone() ?? new JObject(), ["createdDate"] = DateTime.UtcNow,
+            });
+            return Ok(new JObject());
         }
 
         #endregion

@@ -81,6 +81,7 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
 
         // Push projects
         TinyIoCContainer.Current.Register<GeolocationBackgroundModel>(new GeolocationBackgroundModel());
+        TinyIoCContainer.Current.Register<BririDex.Shared.Core.Geolocation.IGeolocationManager>(TinyIoCContainer.Current.Resolve<GeolocationBackgroundModel>());
         // Register(instance) hands the container a ready object, so every resolve returns that
         // same instance.
         TinyIoCContainer.Current.Register<PushBackgroundModel>(new PushBackgroundModel());
@@ -103,6 +104,7 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
         TinyIoCContainer.Current.Register<IOutboxSender, ViolationModel>(typeof(ViolationSaveDocumentReferenceOutboxMessage).FullName);
         TinyIoCContainer.Current.Register<IOutboxSender, ViolationModel>(typeof(ViolationTowJobStatusUpdateOutboxMessage).FullName);
         TinyIoCContainer.Current.Register<IOutboxSender, ViolationModel>(typeof(ViolationDetailUpdateOutboxMessage).FullName);
+        TinyIoCContainer.Current.Register<IOutboxSender, ViolationModel>(typeof(ViolationValidateOutboxMessage).FullName);
 
         TinyIoCContainer.Current.Register<IOutboxSender, LprAssistantModel>(typeof(SaveSupplementalDataOutboxMessage).FullName);
 

@@ -11,8 +11,10 @@ using QuameFen.Shared.Core.Messenger;
 using QuameFen.Shared.Core.Models.Common;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Shared.Core.Models.RalvoBex.AssignedSpaces;
+using QuameFen.Shared.Core.Models.RalvoBex.LicensePlates;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Models.RalvoBex.Properties;
+using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.WebServices.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.ListDropLotsBySession;
 using QuameFen.Shared.Core.WebServices.RalvoBex.SecurityService.Validate;
@@ -186,6 +188,8 @@ namespace QuameFen.Shared.Core.Models.Session
             bSuccess &= await new PatrolModel().SessionClosed();
             bSuccess &= await new PropertyModel().SessionClosed();
             bSuccess &= await new AssignedSpaceModel().SessionClosed();
+            bSuccess &= await new ViolationModel().SessionClosed();
+            bSuccess &= await new LicensePlateModel().SessionClosed();
 
             bSuccess &= await SetConfigurationValue("SessionID", 0L);
             bSuccess &= await SetConfigurationValue("CompanyID", 0L);

@@ -8,9 +8,6 @@ using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.Database;
 using BririDex.Shared.Core.Database.Outbox;
 using BririDex.Shared.Core.Geolocation;
-using BririDex.Shared.Core.Models;
-using BririDex.Shared.Core.Notifications;
-using BririDex.Shared.Core.Receiver;
 using BririDex.Shared.Core.UI.Alert;
 using BririDex.Shared.Core.Utilities;
 
@@ -18,15 +15,11 @@ using QuameFen.Shared.Common.Extensions;
 using QuameFen.Shared.Core.Models.Common;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Shared.Core.UI.Alert;
-using QuameFen.Shared.Core.Common.Adapters.Operations.Violations;
 using QuameFen.Shared.Core.Database.RalvoBex.Common;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations.OutboxMessages;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations.Transformation;
-using QuameFen.Shared.Core.Models.Trailers.OutboxMessages;
-using QuameFen.Shared.Core.Models.Reporting;
 using QuameFen.Shared.Core.Models.Dropbox;
-using QuameFen.Shared.Core.Models.LPR.Outbox;
 using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService;
 using QuameFen.Shared.Core.WebServices.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.GetViolationByID;
@@ -39,14 +32,11 @@ using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.Validate;
 using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.ListDeviceConfigBySessionAndLot;
 using QuameFen.Shared.Core.WebServices.RalvoBex.Common;
-using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.AssetInventory;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Extensions;
 using QuameFen.Shared.Core.Messenger;
-using QuameFen.Shared.Core.Models.AlertLogger;
 using QuameFen.Shared.Core.Models.AppEvents;
 using QuameFen.Shared.Core.Database.Common.AppEvents;
-using BririDex.Shared.Core.Database.Common;
 
 namespace QuameFen.Shared.Core.Models.RalvoBex.Violations
 {
