@@ -1,5 +1,4 @@
 using System;
-using RalvoBex.Legacy.Merged.Droid.Core.Constants;
 using RalvoBex.Legacy.Droid.UI.Login;
 using RalvoBex.Legacy.Droid.UI.Logout;
 using Shared.Legacy.Merged.Droid.Services.UITypes;

@@ -8,7 +8,6 @@ using Android.OS;
 using Android.Views;
 using BririDex.Shared.Core.Diagnostics;
 using RalvoBex.Legacy.Droid.UI.Main;
-using RalvoBex.Legacy.Droid.UI.Management;
 using QuameFen.Shared.Core.Models.Session;
 using QuameFen.Shared.Droid.UI.Login;
 using Xamarin.Essentials;

@@ -3,15 +3,10 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using BririDex.Shared.Core.Diagnostics;
-using BririDex.Shared.Core.Models.Exceptions;
 using BririDex.Shared.Droid.UI.DataBinding;
-using RalvoBex.Legacy.Droid.Databinder.Login;
 using RalvoBex.Legacy.Droid.Services.PowerManagementService;
 using RalvoBex.Legacy.Droid.UI.Main;
-using RalvoBex.Legacy.Droid.UI.Management;
-using QuameFen.Shared.Core.Models.Exceptions;
 using QuameFen.Shared.Core.Models.Session;
-using QuameFen.Shared.Data.SQLite.Droid.Databases;
 using QuameFen.Shared.Droid.UI.Login;
 using TinyIoC;
 
