@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Content;
-using RalvoBex.Legacy.Merged.Droid.Core.Constants;
 using RalvoBex.Legacy.Droid.UI.Main;
 
 namespace RalvoBex.Legacy.Droid.Services.NavigationHelper
