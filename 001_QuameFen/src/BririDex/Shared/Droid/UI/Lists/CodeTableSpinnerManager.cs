@@ -15,7 +15,7 @@ namespace BririDex.Shared.Droid.UI.Lists
     /// </summary>
     public class CodeTableSpinnerManager<TDisplay, TCode> : BaseSpinnerManager<CodeTableElement<TDisplay, TCode>>
     {
-        public CodeTableSpinnerManager(FragmentActivity oActivity, Spinner oMainSpinner, IEnumerable<CodeTableElement<TDisplay, TCode>> oCodeTable, int iItemLayoutID, int iTextViewID)
+        public CodeTableSpinnerManager(FragmentActivity oActivity, Spinner oMainSpinner, CodeTable<TDisplay, TCode> oCodeTable, int iItemLayoutID, int iTextViewID)
             : base(oActivity, oMainSpinner)
         {
             CodeTable = oCodeTable;
@@ -23,7 +23,7 @@ namespace BririDex.Shared.Droid.UI.Lists
             TextViewID = iTextViewID;
         }
 
-        protected IEnumerable<CodeTableElement<TDisplay, TCode>> CodeTable { get; set; }
+        protected CodeTable<TDisplay, TCode> CodeTable { get; set; }
 
         protected int ItemLayoutID { get; set; }
 
@@ -41,7 +41,7 @@ namespace BririDex.Shared.Droid.UI.Lists
                 return Task.FromResult(false);
             }
 
-            Data = CodeTable?.ToList() ?? new List<CodeTableElement<TDisplay, TCode>>();
+            Data = CodeTable?.Elements.ToList() ?? new List<CodeTableElement<TDisplay, TCode>>();
 
             var iSelected = 0;
             if (oMatch != null)
