@@ -13,5 +13,13 @@ namespace QuameFen.Shared.Common.Extensions
         {
             return source ?? Enumerable.Empty<T>();
         }
+
+        /// <summary>
+        /// Joins the items' text with the separator; a null sequence gives "".
+        /// </summary>
+        public static string JoinSafe<T>(this IEnumerable<T> source, string separator)
+        {
+            return string.Join(separator, source.OrEmptyIfNull());
+        }
     }
 }

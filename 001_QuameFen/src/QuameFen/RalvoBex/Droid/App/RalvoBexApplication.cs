@@ -16,6 +16,7 @@ using RalvoBex.Legacy.Droid.Services.Cache;
 using RalvoBex.Legacy.Droid.Services.LprAssistant;
 using RalvoBex.Legacy.Droid.Services.Platform;
 using RalvoBex.Legacy.Droid.Services.PowerManagementService;
+using RalvoBex.Legacy.Droid.Services.UITypes;
 using RalvoBex.Legacy.Droid.Services.ViolationAdd;
 
 using QuameFen.RalvoBex.Droid.UI.Alert;
@@ -45,6 +46,7 @@ using QuameFen.Shared.Droid.FileSystem;
 using QuameFen.Shared.Droid.Integration.Camera;
 
 using Shared.Legacy.Merged.Droid.Services.PermissionManager;
+using Shared.Legacy.Merged.Droid.Services.UITypes;
 
 using TinyIoC;
 
@@ -132,6 +134,7 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
         TinyIoCContainer.Current.Register<IViolationAddService, ViolationAddService>();
         TinyIoCContainer.Current.Register<IPowerManagementService, PowerManagementService>();
         TinyIoCContainer.Current.Register<IPermissionManagerService, PermissionManagerService>();
+        TinyIoCContainer.Current.Register<IUITypeService, UITypeService>();
 
         // Must come after the ILocalFileSystem registration, which it resolves to build the log
         // path.
@@ -173,7 +176,7 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
 
     protected override int GetPreferencesXmlResourceId()
     {
-        return Resource.Xml.preferences;
+        return Resource.Xml.Preferences;
     }
 
     /// <summary>

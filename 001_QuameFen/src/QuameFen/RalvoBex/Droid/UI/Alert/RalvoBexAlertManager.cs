@@ -4,20 +4,14 @@ using Android.App;
 using Android.Content;
 using Android.Widget;
 using BririDex.Shared.Core.Diagnostics;
-using BririDex.Shared.Core.Messaging;
-using BririDex.Shared.Core.Messaging.Model;
 using BririDex.Shared.Core.UI.Alert;
 using BririDex.Shared.Core.Utilities;
-using QuameFen.RalvoBex.Droid.UI.Main;
-using QuameFen.Shared.Core.Models.RalvoBex.Common;
-using QuameFen.Shared.Core.Models.PublicSafety.Notification.ONSIM;
+using RalvoBex.Legacy.Droid.UI.Main;
 using BririDex.Shared.Droid.App;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.Alert;
 using QuameFen.Shared.Core.Models.AppAlerts;
 using QuameFen.Shared.Core.UI.Alert;
-using QuameFen.Shared.Core.Utilities.Messaging;
-using QuameFen.Shared.Droid.Notification;
 using QuameFen.RalvoBex.Droid.App;
 
 namespace QuameFen.RalvoBex.Droid.UI.Alert
