@@ -194,6 +194,7 @@ namespace Android.Runtime
             }
             var prev = TopActivity;
             if (prev != null && prev.State == LifeState.Resumed) prev.PerformPause();
+            foreach (var a in toClear) a.IsFinishing = true;
             var activity = (Activity)Activator.CreateInstance(type, true);
             activity.Intent = intent;
             if (caller != null && requestCode >= 0) { activity.ResultTo = caller; activity.RequestCode = requestCode; }

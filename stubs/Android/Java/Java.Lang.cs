@@ -33,6 +33,12 @@ namespace Java.Lang
         public static implicit operator Object(double value) => new BoxedValue(value);
         public static implicit operator Object(float value) => new BoxedValue(value);
 
+        public static explicit operator int(Object value) => Convert.ToInt32(value.ToNetObject(), System.Globalization.CultureInfo.InvariantCulture);
+        public static explicit operator long(Object value) => Convert.ToInt64(value.ToNetObject(), System.Globalization.CultureInfo.InvariantCulture);
+        public static explicit operator bool(Object value) => (bool)value.ToNetObject();
+        public static explicit operator double(Object value) => Convert.ToDouble(value.ToNetObject(), System.Globalization.CultureInfo.InvariantCulture);
+        public static explicit operator string(Object value) => value?.ToString();
+
         /// <summary>The .NET value a boxed Java value stands for (strings, numbers); the object itself otherwise.</summary>
         public virtual object ToNetObject() => this;
 
@@ -136,7 +142,6 @@ namespace Java.Lang
         public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         public override bool Equals(object obj) => obj is Integer i && i.value == value;
         public override int GetHashCode() => value;
-        public static explicit operator int(Integer i) => i.value;
     }
 
     public sealed class Long : Number
