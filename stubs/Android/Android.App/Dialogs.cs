@@ -44,6 +44,7 @@ namespace Android.App
 
         public virtual void Show()
         {
+            if (Looper.MyLooper() == null) throw new Java.Lang.RuntimeException("Can't create handler inside thread " + System.Threading.Thread.CurrentThread.ManagedThreadId + " that has not called Looper.prepare()");
             if (IsShowing) return;
             if (!created) { created = true; OnCreate(null); }
             IsShowing = true;

@@ -237,7 +237,7 @@ namespace Android.OS
     public class Handler : Java.Lang.Object
     {
         readonly Action<Message> handleMessage;
-        public Handler() : this(Looper.MyLooper() ?? Looper.MainLooper) { }
+        public Handler() : this(Looper.MyLooper()) { }
         public Handler(Looper looper) { Looper = looper ?? throw new Java.Lang.RuntimeException("Can't create handler inside thread that has not called Looper.prepare()"); }
         public Handler(Looper looper, Action<Message> handler) : this(looper) { handleMessage = handler; }
         public Handler(Action<Message> handler) : this() { handleMessage = handler; }

@@ -336,7 +336,11 @@ namespace Android.Widget
         public static Toast MakeText(Context context, Java.Lang.ICharSequence text, [GeneratedEnum] ToastLength duration) => new Toast(text?.ToString(), duration);
         public void SetText(string s) => text = s;
         public void SetText(int resId) => text = Android.App.Application.Context.GetString(resId);
-        public void Show() => HostDevice.ShowToast(text);
+        public void Show()
+        {
+            if (Android.OS.Looper.MyLooper() == null) throw new Java.Lang.RuntimeException("Can't toast on a thread that has not called Looper.prepare()");
+            HostDevice.ShowToast(text);
+        }
         public void Cancel() { }
     }
 
