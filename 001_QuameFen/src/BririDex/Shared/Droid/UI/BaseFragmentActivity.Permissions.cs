@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using BririDex.Shared.Core.Diagnostics;
-using Shared.Legacy.Merged.Droid.Services.PermissionManager;
+using global::Shared.Legacy.Merged.Droid.Services.PermissionManager;
 using TinyIoC;
 using Xamarin.Essentials;
 

@@ -32,7 +32,7 @@ namespace BririDex.Shared.Droid.UI.Lists
         /// <summary>
         /// Loads the table once and selects the element whose code matches oMatch (and whose
         /// display text matches too, unless oMatch's display is empty). Without a match the
-        /// first element stays selected.
+        /// first element stays selected. A second call changes nothing and returns false.
         /// </summary>
         public override Task<bool> Populate(CodeTableElement<TDisplay, TCode> oMatch)
         {
@@ -46,9 +46,12 @@ namespace BririDex.Shared.Droid.UI.Lists
             var iSelected = 0;
             if (oMatch != null)
             {
+                // The table compares codes its own way (string codes ignore case); its first row
+                // with the code gives the code as the table spells it.
+                var oFirst = CodeTable?.Match(oMatch.Code);
                 var bAnyDisplay = oMatch.Display == null || oMatch.Display.ToString().Length == 0;
-                var iMatch = Data.FindIndex(e => e != null
-                    && EqualityComparer<TCode>.Default.Equals(e.Code, oMatch.Code)
+                var iMatch = oFirst == null ? -1 : Data.FindIndex(e => e != null
+                    && EqualityComparer<TCode>.Default.Equals(e.Code, oFirst.Code)
                     && (bAnyDisplay || EqualityComparer<TDisplay>.Default.Equals(e.Display, oMatch.Display)));
                 Logger.Trace("[CodeTableSpinnerManager:Populate] iMatch=" + iMatch.ToString());
                 if (iMatch >= 0)
