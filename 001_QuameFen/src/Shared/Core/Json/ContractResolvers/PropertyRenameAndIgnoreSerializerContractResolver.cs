@@ -1,39 +1,41 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
-namespace Shared.Core.Json.ContractResolvers
+namespace Shared.Core
 {
-    /// <summary>
-    /// A contract resolver that leaves out properties by name, on every type, when serializing.
-    /// </summary>
-    public class PropertyRenameAndIgnoreSerializerContractResolver : DefaultContractResolver
+    namespace Json.ContractResolvers
     {
-        private readonly HashSet<string> m_oGlobalIgnores = new HashSet<string> ();
-
         /// <summary>
-        /// Leaves the named properties out of every serialized object.
+        /// Leaves out of the JSON every property whose name is ignored globally, on whatever type
+        /// it is declared (platform plumbing such as Handle or Class on wrapped Java objects).
         /// </summary>
-        public void GlobalIgnoreProperty (params string[] sPropertyNames)
+        public class PropertyRenameAndIgnoreSerializerContractResolver : DefaultContractResolver
         {
-            foreach (var sName in sPropertyNames)
-            {
-                m_oGlobalIgnores.Add (sName);
-            }
-        }
+            private readonly HashSet<string> m_oGlobalIgnores = new HashSet<string>(StringComparer.Ordinal);
 
-        protected override JsonProperty CreateProperty (MemberInfo oMember, MemberSerialization eMemberSerialization)
-        {
-            var oProperty = base.CreateProperty (oMember, eMemberSerialization);
-
-            if (m_oGlobalIgnores.Contains (oProperty.PropertyName))
+            public void GlobalIgnoreProperty(params string[] sPropertyNames)
             {
-                oProperty.ShouldSerialize = o => false;
-                oProperty.Ignored = true;
+                foreach (var sPropertyName in sPropertyNames)
+                {
+                    m_oGlobalIgnores.Add(sPropertyName);
+                }
             }
 
-            return oProperty;
+            protected override JsonProperty CreateProperty(MemberInfo oMember, MemberSerialization eMemberSerialization)
+            {
+                JsonProperty oProperty = base.CreateProperty(oMember, eMemberSerialization);
+
+                if (m_oGlobalIgnores.Contains(oProperty.PropertyName))
+                {
+                    oProperty.ShouldSerialize = i => false;
+                    oProperty.Ignored = true;
+                }
+
+                return oProperty;
+            }
         }
     }
 }
