@@ -2,12 +2,16 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
+using QuameFen.Shared.Core.Communication.SignalR.Messages;
 using QuameFen.Shared.Core.Models.Dropbox;
+using QuameFen.Shared.Core.Models.Push;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.WebServices.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.Common;
+using QuameFen.Shared.Core.Models.Session;
 using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.GetViolationByID;
+using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.SaveStatus;
 using QuameFen.Tests.Models;
 using QuameFen.Tests.WebServices;
 using Xunit;
@@ -168,11 +172,28 @@ namespace QuameFen.Tests.Violations
         }
 
         [Fact]
+        public async Task A_pushed_violation_update_is_fetched_through_the_outbox_onto_the_device_of_the_lot_s_patrol()
+        {
+            await OpenLot();
+            Assert.True(await new PatrolModel().RequestPatrolAssignment(2001));
+            Assert.True(await database.Outbox.SendPendingMessages());
+
+            // The office readies the host's violation 100001 on lot 2001 and the host tells the device.
+            long session = await new SessionModel().GetConfigurationValue<long>("SessionID");
+            Assert.True((await BackEndFixture.Invoke<SaveStatusRequest, SaveStatusRequestPayload, SaveStatusResponse, SaveStatusResponsePayload, SaveStatusService>(
+                new SaveStatusRequestPayload { violationID = 100001, sessionID = session, status = "READY", statusTime = System.DateTime.Now })).Success);
+            Assert.True(await new PushBackgroundModel().Receive(SignalRMessageType.RalvoBexViolationUpdated, 100001));
+            Assert.True(await database.Outbox.SendPendingMessages());
+
+            Assert.Equal("READY", (await ViolationsDevice.Stored("WRN5005")).Status);
+        }
+
+        [Fact]
         public async Task Pictures_wait_while_there_is_no_session()
         {
             await OpenLot();
             var violation = await CreateOnServer("NOS7005");
-            await new QuameFen.Shared.Core.Models.Session.SessionModel().Logout();
+            await new SessionModel().Logout();
             string picture = device.SavePicture(violation.ViolationID.ToString(), "PhotoViolation_1.jpg");
 
             Assert.False(await device.Uploader.UploadPendingFiles());
