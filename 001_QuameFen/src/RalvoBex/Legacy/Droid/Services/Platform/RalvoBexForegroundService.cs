@@ -73,6 +73,11 @@ namespace RalvoBex.Legacy.Droid.Services.Platform
             // the first pass runs at once.
             this.ForegroundWorkQueue = new ForegroundWorkQueue();
             this.ForegroundWorkQueue.Start();
+
+            // The location type keeps fixes coming while the app is in the background; each goes
+            // to the GeolocationBackgroundModel.
+            var locationManager = (Android.Locations.LocationManager)GetSystemService(LocationService);
+            locationManager.RequestLocationUpdates(Android.Locations.LocationManager.GpsProvider, 0, 0, new ForegroundLocationListener());
         }
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
