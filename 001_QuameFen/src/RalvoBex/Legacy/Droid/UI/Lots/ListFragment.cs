@@ -11,7 +11,6 @@ using BririDex.Shared.Core.Geolocation;
 using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Droid.UI;
-using BririDex.Shared.Droid.UI.Common;
 using BririDex.Shared.Droid.UI.Lists;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 using QuameFen.Shared.Common.Extensions;
@@ -21,7 +20,6 @@ using QuameFen.Shared.Core.Extensions;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Utilities;
 using QuameFen.Shared.Droid.UI.Common;
-using QuameFen.Shared.Droid.Utilities;
 using RalvoBex.Legacy.Droid.UI.LotDetail;
 using RalvoBex.Legacy.Droid.UI.Lots.Transformations;
 

@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using BririDex.Shared.Core.UI.Navigation;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 

@@ -12,12 +12,10 @@ using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Core.Geolocation;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.UI.Alert;
-using BririDex.Shared.Core.UI.Fragments;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Droid.UI.Lists;
-using BririDex.Shared.Droid.UI.PDA;
 
 using QuameFen.Shared.Common.Extensions;
 using QuameFen.Shared.Core.Extensions;
@@ -28,8 +26,6 @@ using QuameFen.Shared.Core.Database.RalvoBex.Properties;
 using QuameFen.Shared.Droid.UI.Common;
 using QuameFen.Shared.Core.UI.Alert;
 
-using RalvoBex.Legacy.Droid.UI.Outr;
-using RalvoBex.Legacy.Droid.UI.Patrols.ViolationSummaries;
 using RalvoBex.Legacy.Droid.UI.Common;
 using RalvoBex.Legacy.Droid.UI.Lots.Transformations;
 

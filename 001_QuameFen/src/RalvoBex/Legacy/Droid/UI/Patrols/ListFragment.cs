@@ -16,8 +16,6 @@ using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Droid.UI.Lists;
-using BririDex.Shared.Core.Models;
-using QuameFen.Shared.Core.Web;
 using QuameFen.Shared.Core.Database.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;

@@ -15,7 +15,6 @@ using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Droid.UI.Lists;
 using QuameFen.Shared.Core.Database.RalvoBex.Properties;
 using QuameFen.Shared.Core.Models.RalvoBex.Properties;
-using QuameFen.Shared.Core.Web;
 using QuameFen.Shared.Droid.UI.Common;
 using RalvoBex.Legacy.Droid.UI.LotDetail;
 

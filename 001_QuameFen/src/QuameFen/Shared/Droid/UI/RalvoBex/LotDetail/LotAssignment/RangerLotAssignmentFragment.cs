@@ -10,7 +10,6 @@ using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Core.Diagnostics;
 using QuameFen.Shared.Core.Models.RalvoBex.Properties;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
-using BririDex.Shared.Droid.UI.Common;
 using TinyIoC;
 using QuameFen.Shared.Core.UI.Alert;
 

@@ -9,7 +9,6 @@ using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.UI.Alert;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.ViewCoordination;
-using BririDex.Shared.Droid.UI.Common;
 using BririDex.Shared.Core.UI.ViewCoordination;
 using QuameFen.Shared.Core.Models.RalvoBex.Properties;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;

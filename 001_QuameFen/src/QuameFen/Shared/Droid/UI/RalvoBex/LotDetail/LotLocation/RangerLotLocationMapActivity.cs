@@ -12,15 +12,10 @@ using BririDex.Shared.Core.DeviceServices;
 using BririDex.Shared.Droid.UI;
 using QuameFen.Shared.Core.Database.RalvoBex.Properties;
 using QuameFen.Shared.Core.Models.RalvoBex.Properties;
-using QuameFen.Shared.Droid.Code.Platform.UI.RalvoBex.Violation.PlateList;
 using QuameFen.Shared.Droid.UI.Common.Map;
-using QuameFen.Shared.Droid.UI.RalvoBex.Violation.Search;
-using QuameFen.Shared.Droid.UI.RalvoBex.Violation.Search.Result.PlateFind;
 using Android.Gms.Maps.Model;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
-using QuameFen.Shared.Droid.UI.RalvoBex.Violation.Search.Result.Address;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
-using BririDex.Shared.Core.Common.Const;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.LotLocation
 {
