@@ -166,7 +166,7 @@ namespace Android.Preferences
                     "ListPreference" => new ListPreference(context),
                     _ => new Preference(context),
                 };
-                p.Key = (string)e.Attribute(a + "key");
+                p.Key = ResourceTable.ResolveText((string)e.Attribute(a + "key"));
                 p.Title = ResourceTable.ResolveText((string)e.Attribute(a + "title"));
                 p.Summary = ResourceTable.ResolveText((string)e.Attribute(a + "summary"));
                 p.DefaultValue = ResourceTable.ResolveText((string)e.Attribute(a + "defaultValue"));
