@@ -13,13 +13,9 @@ using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 using QuameFen.Shared.Core;
 using QuameFen.Shared.Core.Database.Common.AppAlerts;
-using QuameFen.Shared.Core.Globals;
 using QuameFen.Shared.Core.Models.AppAlerts;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
-using QuameFen.Shared.Core.Utilities.Sound;
 using QuameFen.Shared.Droid.UI.Common;
-using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail;
-using static QuameFen.Shared.Core.Globals.DependencyRegistrations;
 
 namespace QuameFen.Shared.Droid.UI.AppAlerts
 {

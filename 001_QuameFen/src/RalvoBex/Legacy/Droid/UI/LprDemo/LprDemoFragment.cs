@@ -37,7 +37,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprDemo {
         /// </summary>
         public LprDemoFragment () {
             var httpClient = new HttpClient(new HttpLoggingHandler(null)) {
-                BaseAddress = new Uri(OPENALPR_BASE_URL)
+                BaseAddress = new Uri(OpenAlprUrl.Get(OPENALPR_BASE_URL))
             };
             OpenAlprApi = RestService.For<IOpenAlprApi>(httpClient);
         }
