@@ -581,7 +581,7 @@ namespace QuameFen.Stubs.Server
 
         #region Helpers
 
-        private IEnumerable<JObject> Rows(string sName) => ((JArray)data[sName]).OfType<JObject>();
+        public IEnumerable<JObject> Rows(string sName) => ((JArray)data[sName]).OfType<JObject>();
 
         private long MaxOf(string sTable, string sField) => Rows(sTable).Select(r => (long?)r[sField] ?? 0).DefaultIfEmpty(0).Max();
 
