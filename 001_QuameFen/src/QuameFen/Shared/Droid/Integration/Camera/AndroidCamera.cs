@@ -24,6 +24,24 @@ namespace QuameFen.Shared.Droid.Integration.Camera
         /// </summary>
         public Task<string> TakePicture(Activity oActivity, string sFilename)
         {
+            Task<string> oPicture = BeginPicture(sFilename, out Intent oIntent);
+            oActivity.StartActivityForResult(oIntent, REQUEST_CODE_TAKE_PICTURE);
+            return oPicture;
+        }
+
+        /// <summary>
+        /// As above, for a fragment: the result comes back to the fragment's OnActivityResult,
+        /// which forwards it here.
+        /// </summary>
+        public Task<string> TakePicture(AndroidX.Fragment.App.Fragment oFragment, string sFilename)
+        {
+            Task<string> oPicture = BeginPicture(sFilename, out Intent oIntent);
+            oFragment.StartActivityForResult(oIntent, REQUEST_CODE_TAKE_PICTURE);
+            return oPicture;
+        }
+
+        private Task<string> BeginPicture(string sFilename, out Intent oIntent)
+        {
             Logger.Trace("[AndroidCamera:TakePicture] sFilename=" + sFilename);
 
             // A capture still pending is given up: only one camera screen is open at a time.
@@ -31,9 +49,8 @@ namespace QuameFen.Shared.Droid.Integration.Camera
             m_oPendingPicture = new TaskCompletionSource<string>();
             m_sPendingFilename = sFilename;
 
-            Intent oIntent = new Intent(MediaStore.ActionImageCapture);
+            oIntent = new Intent(MediaStore.ActionImageCapture);
             oIntent.PutExtra(MediaStore.ExtraOutput, Android.Net.Uri.FromFile(new Java.IO.File(sFilename)));
-            oActivity.StartActivityForResult(oIntent, REQUEST_CODE_TAKE_PICTURE);
 
             return m_oPendingPicture.Task;
         }

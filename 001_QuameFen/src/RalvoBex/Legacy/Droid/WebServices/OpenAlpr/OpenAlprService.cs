@@ -20,6 +20,8 @@ namespace RalvoBex.Legacy.Droid.WebServices.OpenAlpr
         private const string OPENALPR_BASE_URL = "https://api.openalpr.com/v3";
         private const string OPENALPR_SECRET_KEY = "YOUR_OPENALPR_SECRET_KEY";
         private const string OPENALPR_DEFAULT_COUNTRY = "us";
+        // When set, replaces OPENALPR_BASE_URL; GetBaseUrl is the one place it is read.
+        public const string OPENALPR_URL_VARIABLE = "OPENALPR_URL";
 
         #region ===[ Private Properties ]===
 
@@ -42,6 +44,12 @@ namespace RalvoBex.Legacy.Droid.WebServices.OpenAlpr
 
         #region ===[ Public Methods ]===
 
+        public static string GetBaseUrl()
+        {
+            string sBaseUrl = Environment.GetEnvironmentVariable(OPENALPR_URL_VARIABLE);
+            return string.IsNullOrWhiteSpace(sBaseUrl) ? OPENALPR_BASE_URL : sBaseUrl;
+        }
+
         /// <summary>
         /// True once Init has assigned the Refit client; this is the only check made on the setup.
         /// </summary>
@@ -60,7 +68,7 @@ namespace RalvoBex.Legacy.Droid.WebServices.OpenAlpr
             // Create the API
             HttpClient oHttpClient = new HttpClient(new HttpLoggingHandler())
             {
-                BaseAddress = new Uri(OPENALPR_BASE_URL)
+                BaseAddress = new Uri(GetBaseUrl())
             };
             // Refit generates the IOpenAlprApi implementation; relative routes in the interface
             // are resolved against the base address.

@@ -31,7 +31,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.Violations
 
             // The title is built as "Add " followed by the singular violation label resource.
             this.ActionBar.Title = "Add " + this.Resources.GetString(Resource.String.ranger_pp_violation_violation_label_singular);
-            this.SetContentView(Resource.Layout.ViolationLprAdd);
+            this.SetContentView(Resource.Layout.ViolationLprAddActivity);
         }
 
         public override async Task UfPopulateScreen()
