@@ -25,6 +25,9 @@ namespace QuameFen.Tests.Start
         public string Home { get; } = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
         public string Url { get; }
 
+        /// <summary>The back end's data, to read what a job stored.</summary>
+        public QuameFen.Stubs.Server.BackEnd BackEnd => (QuameFen.Stubs.Server.BackEnd)server.Services.GetService(typeof(QuameFen.Stubs.Server.BackEnd));
+
         public StartHost()
         {
             TinyIoCContainer.Current.TryResolve(out previousOutbox);

@@ -285,7 +285,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Photo
                 {
                     if (item != null)
                     {
-                        var encodedImage = item.LoadAndRotateAndResampleBitmap(prefMinDimension, prefMinDimension).CompressToJpg(prefQualityPercentage).EncodeToBase64();
+                        var encodedImage = BitmapUtilities.LoadAndRotateAndResampleBitmap(item, prefMinDimension, prefMinDimension).CompressToJpg(prefQualityPercentage).EncodeToBase64();
                         if (!string.IsNullOrWhiteSpace(encodedImage))
                         {
                             images.Add(encodedImage);
