@@ -23,5 +23,19 @@ namespace QuameFen.Shared.Core.Extensions
         {
             return dateTime?.ToLocalTime();
         }
+
+        /// <summary>
+        /// Uses the current culture's short date and short time pattern, as the DateTimeOffset form does.
+        /// </summary>
+        public static string ToDateAndTimeString(this DateTime dateTime)
+        {
+            return dateTime.ToString("g");
+        }
+
+        public static string ToDateAndTimeString(this DateTime? dateTime, string defaultValue = "")
+        {
+            if (dateTime == null) { return defaultValue; }
+            return ToDateAndTimeString(dateTime.Value);
+        }
     }
 }

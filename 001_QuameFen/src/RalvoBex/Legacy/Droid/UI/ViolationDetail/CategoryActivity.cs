@@ -1,5 +1,4 @@
 using Android.App;
-using QuameFen.Shared.Device.Services;
 using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail;
 using BririDex.Shared.Core.Diagnostics;
 

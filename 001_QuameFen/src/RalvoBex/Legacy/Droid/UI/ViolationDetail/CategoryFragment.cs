@@ -1,4 +1,3 @@
-using QuameFen.Shared.Device.Services;
 using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail;
 using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Pin;
 using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Pictures;

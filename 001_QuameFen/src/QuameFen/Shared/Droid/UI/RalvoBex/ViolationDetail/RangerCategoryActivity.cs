@@ -8,7 +8,6 @@ using BririDex.Shared.Droid.UI;
 using QuameFen.Shared.Core;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Droid.Integration.Camera;
-using static QuameFen.Shared.Core.Globals.DependencyRegistrations; // Needed for resolver
 using TinyIoC;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail

@@ -154,7 +154,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail
                 PopulateList(bHasPatrol, bReadOnlyExceptPictures);
 
                 // SEE IF TABLET
-                bool bIsTablet = Resources.GetBoolean(Resource.Boolean.IsTablet);
+                bool bIsTablet = Resources.GetBoolean(Resource.Boolean.isTablet);
                 // Tablets open the first row at once so the detail pane is not empty; it is always
                 // Pictures, because PopulateList puts it first.
                 Logger.Trace("[RangerCategoryFragment(ViolationDetail):UfInitializeForm:ItemClick] bIsTablet=" + bIsTablet.ToString());
@@ -193,7 +193,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail
                 Logger.Trace("[RangerCategoryFragment(ViolationDetail):ListItemSelectedHandler] eSelectedListOption=" + eSelectedListOption.ToString());
 
                 // TABLET FLAG FROM RESOURCES
-                bool bIsTablet = Resources.GetBoolean(Resource.Boolean.IsTablet);
+                bool bIsTablet = Resources.GetBoolean(Resource.Boolean.isTablet);
                 Logger.Trace("[RangerCategoryFragment(ViolationDetail):ListItemSelectedHandler] bIsTablet=" + bIsTablet.ToString());
 
                 // GET THE CONTAINER - FOUND IN ACTIVITY

@@ -15,8 +15,6 @@ using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
-using BririDex.Shared.Core.Controls.Input;
-using BririDex.Shared.Core.Controls.Actions;
 
 using Android.Widget;
 

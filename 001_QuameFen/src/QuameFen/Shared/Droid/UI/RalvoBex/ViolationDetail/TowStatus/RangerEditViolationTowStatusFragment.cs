@@ -8,16 +8,17 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 
-using BririDex.Shared.Common;
+using QuameFen.Shared.Common;
+using QuameFen.Shared.Common.Extensions;
+using BririDex.Shared.Core.CodeTables;
 using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.Lists;
 using BririDex.Shared.Droid.UI.ViewCoordination;
-using BririDex.Shared.Droid.UI.ImageButtons;
 
-using QuameFen.Legacy;
 using QuameFen.Shared.Droid.UI.Common;
+using RangerLotListManager = RalvoBex.Legacy.Droid.UI.Common.LotListManager;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.CodeTables;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using QuameFen.Legacy;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;

@@ -12,10 +12,8 @@ using Android.Widget;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 using QuameFen.Shared.Core.CodeTables;
-using QuameFen.Shared.Core.Constants;
 using QuameFen.Shared.Core.Extensions;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
-using QuameFen.Shared.Core.Modules;
 using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationStatus;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus

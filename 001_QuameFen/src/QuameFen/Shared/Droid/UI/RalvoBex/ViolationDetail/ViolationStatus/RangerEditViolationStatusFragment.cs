@@ -17,15 +17,9 @@ using BririDex.Shared.Droid.UI.Lists;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 using QuameFen.Shared.Common;
 using QuameFen.Shared.Core.CodeTables;
-using QuameFen.Shared.Core.Constants;
-using QuameFen.Shared.Core.Constants.Events;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
-using QuameFen.Shared.Core.Events;
-using QuameFen.Shared.Core.Events.RalvoBex;
-using QuameFen.Shared.Core.Models.RalvoBex.Common;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.Types;
-using QuameFen.Shared.Core.Modules;
 using QuameFen.Shared.Droid.UI.Common;
 using QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus;
 

@@ -11,7 +11,6 @@ using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.Lists;
 using QuameFen.Shared.Core.CodeTables;
-using QuameFen.Shared.Core.Constants;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Droid.UI.Common;

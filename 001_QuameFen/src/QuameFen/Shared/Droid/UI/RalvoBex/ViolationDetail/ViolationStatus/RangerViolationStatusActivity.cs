@@ -9,7 +9,6 @@ using Android.Views;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 
-using QuameFen.Shared.Core.Constants;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationStatus

@@ -12,12 +12,8 @@ using Android.Widget;
 using Android.App;
 using Android.Content;
 
-using BririDex.Shared.Core.Controls.Actions;
-using BririDex.Shared.Core.Controls.Input;
-using BririDex.Shared.Core.Controls.Selections;
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.UI.ViewCoordination;
-using BririDex.Shared.Droid.Controls.Selections;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.Lists;
 using BririDex.Shared.Droid.UI.ViewCoordination;

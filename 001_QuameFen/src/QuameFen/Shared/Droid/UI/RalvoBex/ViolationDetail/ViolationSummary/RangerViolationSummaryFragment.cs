@@ -12,7 +12,6 @@ using BririDex.Shared.Droid.UI;
 
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
-using QuameFen.Shared.Core.Database.RalvoBex.Parking;
 using Android.Content;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationSummary
