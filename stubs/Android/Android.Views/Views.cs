@@ -357,7 +357,8 @@ namespace Android.Views
                 var t = types.FirstOrDefault(x => string.Equals(x.FullName?.Replace('+', '.'), name, StringComparison.OrdinalIgnoreCase));
                 if (t != null) return t;
             }
-            return null;
+            // The Java name of a Google Play services class (com.google.android.gms.maps.SupportMapFragment) is its binding's Android.Gms name.
+            return name.StartsWith("com.google.android.gms.", StringComparison.Ordinal) ? FindType("Android.Gms." + name.Substring("com.google.android.gms.".Length)) : null;
         }
 
         internal static ViewStates ParseVisibility(string v) => v == "gone" ? ViewStates.Gone : v == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
