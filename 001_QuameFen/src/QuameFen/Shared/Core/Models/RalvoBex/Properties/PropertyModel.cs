@@ -125,7 +125,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Properties
         /// <summary>
         /// Asks the host whether a plate may park on the lot (-1: no lot). Nothing is stored.
         /// </summary>
-        public async Task<ExecuteResult<GetPlateStatusResponsePayload>> CheckPlate(long lCompanyLotID, string sLicensePlate, string sLicenseState)
+        public async Task<ExecuteResult<GetPlateStatusResponsePayload>> CheckPlate(long companyLotID, string licensePlate, string licenseState)
         {
             var oResult = new ExecuteResult<GetPlateStatusResponsePayload>();
 
@@ -133,9 +133,9 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Properties
             {
                 var oRequestPayload = new GetPlateStatusRequestPayload
                 {
-                    companyLotID = lCompanyLotID,
-                    license = sLicensePlate,
-                    licenseState = sLicenseState
+                    companyLotID = companyLotID,
+                    license = licensePlate,
+                    licenseState = licenseState
                 };
 
                 var oServiceInvoker = new ServiceInvoker();

@@ -17,6 +17,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.Violations
     using RalvoBex.Legacy.Droid.Services.ViolationAdd;
     using RalvoBex.Legacy.Droid.UI.ViolationDetail;
 
+    using QuameFen.Shared.Common.Extensions;
     using QuameFen.Shared.Core.Extensions;
     using QuameFen.Shared.Core.Models.RalvoBex.Violations;
     using QuameFen.Shared.Core.Models.RalvoBex.Violations.Transformation;
@@ -41,7 +42,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.Violations
             base.UfInitializeForm(view, savedInstanceState);
 
             Logger.Trace("[ViolationListFragment:UfInitializeForm:ItemClick] Add list handler");
-            ListView oListView = this.View.FindViewById<ListView>(Resource.Id.oLVItems);
+            ListView oListView = this.View.FindViewById<ListView>(Resource.Id.ranger_pp_lotdetail_violations_list_list);
 
             if (oListView != null)
             {

@@ -13,8 +13,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 
-using FFImageLoading;
-
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Droid.UI;
 using BririDex.Shared.Droid.UI.ViewCoordination;

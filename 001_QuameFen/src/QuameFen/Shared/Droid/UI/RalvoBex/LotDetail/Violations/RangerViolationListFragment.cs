@@ -372,8 +372,15 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.Violations
       {
         Logger.Trace("[RangerViolationListFragment:HandleActionBarMenu] Refresh");
         // The repopulate is queued on the main thread because it touches views. Its task is not
-        // awaited, so the menu handler returns at once.
-        MainThread.InvokeOnMainThreadAsync(async () => await UfPopulateForm());
+        // awaited, so the menu handler returns at once. The lot's violations and violation types
+        // are fetched from the host first.
+        MainThread.InvokeOnMainThreadAsync(async () =>
+        {
+          var oLot = await new QuameFen.Shared.Core.Models.RalvoBex.Properties.PropertyModel().GetLot();
+          if (oLot != null)
+            await new ViolationModel().ExecuteListDeviceConfigBySessionAndLot(oLot.CompanyLotID);
+          await UfPopulateForm();
+        });
         bHandled = true;
       }
       else if (oItem.ItemId == Resource.Id.ranger_tows_list_action_add)

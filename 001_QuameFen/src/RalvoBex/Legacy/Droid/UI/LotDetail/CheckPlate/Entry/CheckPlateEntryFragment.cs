@@ -7,31 +7,19 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using BririDex.Shared.Core.Diagnostics;
-using BririDex.Shared.Core.Models.Exceptions;
 using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Droid.UI.DataBinding;
-using BririDex.Shared.Droid.UI.DateTimePicker;
-using RalvoBex.Legacy.Droid.Databinder.CheckPlate;
 using RalvoBex.Legacy.Droid.Services.Cache;
 using RalvoBex.Legacy.Droid.Services.ViolationAdd;
-using RalvoBex.Legacy.Droid.UI.LotDetail.AssignedSpaces;
-using RalvoBex.Legacy.Droid.UI.Management;
-using RalvoBex.Legacy.Droid.UI.QuickAdd;
-using QuameFen.Shared.Core.Models.Exceptions;
 using QuameFen.Shared.Core.Models.Session;
 using QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.CheckPlate.Entry;
 using TinyIoC;
 
 using static BririDex.Shared.Droid.UI.DataBinding.DataValidator;
-using BririDex.Shared.Core.Exceptions;
 using static BririDex.Shared.Droid.UI.DataBinding.DataSpinnerField;
-using static QuameFen.Shared.Core.Models.Types.Violation;
-using QuameFen.Shared.Core.Models.ViolationManager;
 using RalvoBex.Legacy.Droid.UI.LotDetail.CheckPlate.Result;
 using QuameFen.Shared.Core.Models.Types;
-using RalvoBex.Legacy.Droid.Databinders.Common.Location;
 
-using VIEWSTYPE = RalvoBex.Legacy.Droid.Databinder.CheckPlate.CheckPlateBinders;
 
 namespace RalvoBex.Legacy.Droid.UI.LotDetail.CheckPlate.Entry
 {

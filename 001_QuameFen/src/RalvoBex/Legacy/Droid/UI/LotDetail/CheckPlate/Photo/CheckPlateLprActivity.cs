@@ -21,7 +21,6 @@ using RalvoBex.Legacy.Droid.UI.Common.CameraLpr;
 using AndroidX.RecyclerView.Widget;
 using RalvoBex.Legacy.Droid.Services.ViolationAdd;
 using RalvoBex.Legacy.Droid.UI.LotDetail.CheckPlate.Result;
-using RalvoBex.Legacy.Droid.UI.Common.CameraLpr.LprConfig;
 
 namespace RalvoBex.Legacy.Droid.UI.LotDetail.CheckPlate.Photo
 {

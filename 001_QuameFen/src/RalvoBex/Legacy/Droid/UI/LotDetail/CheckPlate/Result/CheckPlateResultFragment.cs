@@ -14,6 +14,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.CheckPlate.Result
     using RalvoBex.Legacy.Droid.Services.ViolationAdd;
     using RalvoBex.Legacy.Droid.UI.LotDetail.Violations;
 
+    using QuameFen.Shared.Common.Extensions;
     using QuameFen.Shared.Core.Extensions;
     using QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.CheckPlate.Result;
 
