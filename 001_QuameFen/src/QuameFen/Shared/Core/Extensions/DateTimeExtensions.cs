@@ -23,5 +23,14 @@ namespace QuameFen.Shared.Core.Extensions
         {
             return dateTime?.ToLocalTime();
         }
+
+        /// <summary>
+        /// The current culture's short date and short time pattern; null stays null, so a caller
+        /// can put its own text in place of a missing time.
+        /// </summary>
+        public static string ToDateAndTimeString(this DateTime? dateTime)
+        {
+            return dateTime?.ToString("g");
+        }
     }
 }

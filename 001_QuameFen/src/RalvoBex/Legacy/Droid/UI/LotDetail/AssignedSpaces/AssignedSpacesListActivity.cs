@@ -48,7 +48,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.AssignedSpaces
 
             Logger.Trace($"[AssignedSpacesListFragment:UfInitializeForm:ItemClick] Add list handler");
             // ** Tell the list what to do when an item is selected!!! **
-            ListView oListView = View.FindViewById<ListView>(Resource.Id.id_affected_vehicle_listview);
+            ListView oListView = View.FindViewById<ListView>(Resource.Id.ranger_pp_assigned_space_list_data_container);
             if (oListView != null)
             {
                 // Taps that EventLimiter reports as too soon are ignored, so repeated taps do not
@@ -61,7 +61,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.AssignedSpaces
 
                         // Assumes the adapter is an AssignedSpaceListAdapter and the position is
                         // within its data. A tap only logs the assignment and does not navigate.
-                        Assignment oAssignment = (oListView.Adapter as AssignedSpaceListAdapter).AdapterData[e.Position];
+                        QuameFen.Shared.Core.Database.RalvoBex.AssignedSpaces.AssignedSpace oAssignment = (oListView.Adapter as AssignedSpaceListAdapter).AdapterData[e.Position];
                         if (oAssignment != null)
                         {
                             Logger.Trace($"[AssignedSpacesListFragment:UfInitializeForm:ItemClick] oAssignedSpace={{oAssignedSpace}}");

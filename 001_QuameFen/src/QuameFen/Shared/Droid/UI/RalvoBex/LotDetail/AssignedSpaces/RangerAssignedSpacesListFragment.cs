@@ -16,7 +16,6 @@ using Android.Views.Animations;
 using Android.Content.Res;
 
 
-using FFImageLoading;
 using AndroidX.ViewPager.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.AppCompat.App;
@@ -24,14 +23,11 @@ using AndroidX.AppCompat.App;
 using Humanizer;
 
 
-using ZXing.Net.Mobile.Android;
-using ZXing.Mobile;
 
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Droid.UI;
-using BririDex.Shared.Droid.UI.Common;
 using BririDex.Shared.Droid.UI.Lists;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 
@@ -41,12 +37,10 @@ using QuameFen.Shared.Common.Extensions;
 using QuameFen.Shared.Droid.UI.Common;
 using QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.Violations;
 
-using QuameFen.Shared.Core.Configuration;
 using QuameFen.Shared.Core.Database.RalvoBex.AssignedSpaces;
 using QuameFen.Shared.Core.Extensions;
 using QuameFen.Shared.Core.Models.RalvoBex.AssignedSpaces;
 using QuameFen.Shared.Core.Models.Common;
-using QuameFen.Shared.Core.Static;
 using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.ListAssignedSpacesByLot;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.AssignedSpaces

@@ -84,9 +84,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.PatrolAssignment
 							var oAlertManager = TinyIoCContainer.Current.Resolve<IAlertManager<RangerAlertType>>();
 							if(oAlertManager != null)
 							{
-								// eCancelAll clears other pending alerts so only this confirmation
-								// shows.
-								oAlertManager.Notify ("Assignment Requested", "Patrol assignment has been requested.", RangerAlertType.Timed, AlertPriority.Normal, eCancelAll: true);
+								oAlertManager.Notify ("Assignment Requested", "Patrol assignment has been requested.", RangerAlertType.Timed, AlertPriority.Normal);
 							}
 
 							// Closes the request screen and returns to the previous one.

@@ -13,14 +13,11 @@ using Android.Runtime;
 using Android.Views.Animations;
 using Android.Content.Res;
 
-using ZXing.Net.Mobile.Android;
-using ZXing.Mobile;
 
 using BririDex.Shared.Core.Diagnostics;
 using BririDex.Shared.Core.UI.ViewCoordination;
 using BririDex.Shared.Core.Utilities;
 using BririDex.Shared.Droid.UI;
-using BririDex.Shared.Droid.UI.Common;
 using BririDex.Shared.Droid.UI.Lists;
 using BririDex.Shared.Droid.UI.ViewCoordination;
 
@@ -30,14 +27,11 @@ using QuameFen.Shared.Common.Extensions;
 using QuameFen.Shared.Droid.UI.Common;
 using QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.Violations;
 
-using QuameFen.Shared.Core.Configuration;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.Common;
-using QuameFen.Shared.Core.Static;
 using Android.Media.Effect;
 using Humanizer;
-using FFImageLoading;
 using AndroidX.ViewPager.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.AppCompat.App;

@@ -18,7 +18,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.BrowsePlates.Browse
         {
             base.UfInitializeForm(view, savedInstanceState);
 
-            var oListView = View.FindViewById<ListView>(Resource.Id.list);
+            var oListView = View.FindViewById<ListView>(Resource.Id.ListView_Plates);
 
             if (oListView == null) return;
 

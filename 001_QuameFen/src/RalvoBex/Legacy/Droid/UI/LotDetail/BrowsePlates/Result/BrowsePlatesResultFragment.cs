@@ -2,7 +2,6 @@ using System;
 using Android.OS;
 using Android.Views;
 using TinyIoC;
-using RalvoBex.Legacy.Droid.UI.LotDetail.Category;
 using RalvoBex.Legacy.Droid.UI.LotDetail.Violations;
 using RalvoBex.Legacy.Droid.Services.Cache;
 using RalvoBex.Legacy.Droid.Services.ViolationAdd;

@@ -1,17 +1,7 @@
 using Android.OS;
-using DDD.Domain.EnforceIt.Book;
-using DDD.Domain.EnforceIt.Citation;
-using DDD.Domain.EnforceIt.Contact;
-using DDD.Domain.EnforceIt.Vehicle;
-using QuameFen.Core.UI;
 using QuameFen.Shared;
-using QuameFen.Shared.Core.ParsePlate;
-using QuameFen.Shared.Core.ParsePlate.AssistanceTypes.Viagem;
 using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.ListActivePermitsByLot;
-using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.ListSpacesByLotID;
-using QuameFen.Shared.Core.WebServices.RalvoBex.LotService.SearchLotsByName;
-using QuameFen.Shared.Domain.Core.Contact;
 
 namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.BrowsePlates.Browse
 {

@@ -8,9 +8,7 @@ using Android.Widget;
 using BririDex.Shared.Core;
 using BririDex.Shared.Droid.UI;
 using QuameFen.Shared.Core.Models.RalvoBex.Properties;
-using QuameFen.Shared.Core.Models.Tickets;
 using QuameFen.Shared.Droid.UI.Common;
-using QuameFen.Shared.Droid.UI.Menus;
 using System.Threading.Tasks;
 using TinyIoC;
 
