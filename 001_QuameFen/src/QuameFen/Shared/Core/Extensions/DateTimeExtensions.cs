@@ -25,12 +25,17 @@ namespace QuameFen.Shared.Core.Extensions
         }
 
         /// <summary>
-        /// The current culture's short date and short time pattern; null stays null, so a caller
-        /// can put its own text in place of a missing time.
+        /// Uses the current culture's short date and short time pattern, as the DateTimeOffset form does.
         /// </summary>
-        public static string ToDateAndTimeString(this DateTime? dateTime)
+        public static string ToDateAndTimeString(this DateTime dateTime)
         {
-            return dateTime?.ToString("g");
+            return dateTime.ToString("g");
+        }
+
+        public static string ToDateAndTimeString(this DateTime? dateTime, string defaultValue = "")
+        {
+            if (dateTime == null) { return defaultValue; }
+            return ToDateAndTimeString(dateTime.Value);
         }
     }
 }
