@@ -139,5 +139,163 @@ namespace QuameFen.Tests.Lots
             // No job was made for the unpatrolled lot 2002.
             Assert.Equal(2, device.BackEnd.Rows("patrols").Count());
         }
+    
+
+        [Fact]
+        public void The_map_shows_the_seeded_lots_and_a_markers_info_window_opens_the_lot_menu()
+        {
+            using var device = new StartHost();
+            using var host = LogInAt(device, AT_BAYVIEW_NORTH);
+
+            var screen = host.Act("item list 1");
+
+            Assert.Equal("PropertyMapActivity", StartHost.TopActivity);
+            Assert.Contains("marker  at 36.8508,-76.2859", screen);
+            Assert.Contains("marker  at 36.8512,-76.2851", screen);
+            Assert.Contains("[2] marker  at 36.8529,-75.978", screen);
+            Assert.DoesNotContain("[3]", screen);
+
+            screen = host.Act("item FragmentPropertyMap_Map 2");
+            Assert.Contains("info window on : Market Square Lot A | 0 waiting violations,  0 opportunities | 400 Market Ave", screen);
+
+            screen = host.Act("tap FragmentPropertyMap_Map");
+            Assert.Equal("CategoryActivity", StartHost.TopActivity);
+            // Not on my patrols: only the lot's assignment and summary.
+            Assert.Contains("rangerCategoryListView ListView (2 rows)", screen);
+            Assert.Contains("[0] Lot Assignment | Request lot for patrol", screen);
+            Assert.Contains("[1] Lot Summary | Lot Information", screen);
+        }
+
+        [Fact]
+        public void The_properties_list_shows_the_companys_properties()
+        {
+            using var device = new StartHost();
+            using var host = LogInAt(device, null);
+
+            host.Act("start RalvoBex.Legacy.Droid.UI.Properties.ListActivity");
+            // The list shows after the screen's two-second busy view.
+            var screen = host.Act("wait 2.5");
+
+            Assert.Contains("ncpp_properties_list_fragment_listview ListView (2 rows)", screen);
+            Assert.Contains("[0] Bayview Apartments | Bayview Holdings", screen);
+            Assert.Contains("[1] Market Square | Square Retail LLC", screen);
+        }
+
+        [Fact]
+        public void A_patrol_from_the_patrols_list_opens_the_lot_menu_with_all_its_tasks()
+        {
+            using var device = new StartHost();
+            AssignOnServer(device, 2001);
+            using var host = LogInAt(device, null);
+
+            var screen = host.Act("start RalvoBex.Legacy.Droid.UI.Patrols.ListActivity");
+            Assert.Contains("[0] Bayview North Lot | Bayview Apartments | Nightly patrol | 0 violations", screen);
+
+            screen = host.Act("item ncpp_patrols_list_fragment_listview 0");
+
+            Assert.Equal("CategoryActivity", StartHost.TopActivity);
+            Assert.Contains("rangerCategoryListView ListView (6 rows)", screen);
+            Assert.Contains("[0] Violations | Vehicles in violation", screen);
+            Assert.Contains("[2] Check a Plate | Query permits and guest permits", screen);
+            Assert.Contains("[5] Violation Types | Rules for this Lot", screen);
+        }
+
+        [Fact]
+        public void The_lot_summary_shows_the_lots_fields_and_hands_directions_to_the_map_app()
+        {
+            using var device = new StartHost();
+            using var host = LogInAt(device, null);
+            Assert.Contains("[0] marker  at 36.8512,-76.2851", host.Act("item list 1"));
+            OpenLotFromMap(host, 0);
+
+            var screen = host.Act("item rangerCategoryListView 1");
+
+            Assert.Equal("LotSummaryActivity", StartHost.TopActivity);
+            Assert.Contains("lotID_tv TextView \"2002\"", screen);
+            Assert.Contains("company_tv TextView \"Bayview Holdings\"", screen);
+            Assert.Contains("lotName_tv TextView \"Bayview Garage\"", screen);
+            Assert.Contains("address_tv TextView \"110 Bay St, Norfolk, VA 23510\"", screen);
+            Assert.Contains("parkingGarage_tv TextView \"YES  (Height: 6 feet 8 inches)\"", screen);
+            Assert.Contains("permitsRequired_tv TextView \"YES\"", screen);
+
+            screen = host.Act("tap drivingDirection_b");
+            Assert.Contains("external intent: Intent { act=android.intent.action.VIEW dat=google.navigation:q=36.8512,-76.2851", screen);
+        }
+
+        [Fact]
+        public void The_lot_location_map_shows_the_selected_lot_and_hands_directions_to_the_map_app()
+        {
+            using var device = new StartHost();
+            using var host = LogInAt(device, null);
+            OpenLotFromMap(host, 2);
+
+            host.Act("start RalvoBex.Legacy.Droid.UI.LotDetail.LotLocation.LotLocationMapActivity");
+            // The map fills in once it is ready, off the main thread.
+            var screen = host.Act("wait 0.5");
+
+            Assert.Contains("camera: 36.8529,-75.978 zoom 17", screen);
+            Assert.Contains("[0] marker  at 36.8529,-75.978", screen);
+            Assert.DoesNotContain("[1] marker", screen);
+            Assert.Contains("info window on : Market Square Lot A | 400 Market Ave", host.Act("item map 0"));
+            screen = host.Act("tap ralvobex_violation_lotlocation_buttondrivingdirection");
+            Assert.Contains("dat=google.navigation:q=36.8529,-75.978", screen);
+        }
+
+        [Fact]
+        public async Task A_lot_assignment_request_for_the_property_and_then_its_cancellation_reach_the_server()
+        {
+            using var device = new StartHost();
+            using var host = LogInAt(device, null);
+            OpenLotFromMap(host, 2);
+
+            var screen = host.Act("item rangerCategoryListView 0");
+            Assert.Contains("ranger_pp_lotdetail_lotassignment_hasassignment TextView \"No\"", screen);
+            screen = host.Act("tap ranger_pp_lotdetail_lotassignment_button_assign");
+            Assert.Contains("RadioButton [x] \"Only Lot \"Market Square Lot A\"\"", screen);
+            Assert.Contains("RadioButton [ ] \"All Lots for Property \"Market Square\"\"", screen);
+            host.Act("check ranger_pp_lotdetail_lotassignment_request_radio_alllotsforproperty on");
+            screen = host.Act("tap ranger_pp_lotdetail_lotassignment_request_button_submit");
+            Assert.Contains("Lot assignment has been requested.", screen);
+            Assert.Equal("LotAssignmentActivity", StartHost.TopActivity);
+
+            Assert.True(await Outbox.SendPendingMessages());
+            Assert.Equal("driver1", (string)Patrol(device, 2003)["AssignedUsername"]);
+
+            // Back on the lot menu, the lot is now on my patrols: all six tasks.
+            screen = host.Act("back");
+            Assert.Contains("[3] Lot Assignment", screen);
+            host.Act("wait 1");
+            screen = host.Act("item rangerCategoryListView 3");
+            Assert.Contains("ranger_pp_lotdetail_lotassignment_hasassignment TextView \"Yes\"", screen);
+            screen = host.Act("tap ranger_pp_lotdetail_lotassignment_button_unassign");
+            Assert.Contains("dialog: \"Lot Assignment\" \"Unassign this Lot?\"", screen);
+            host.Act("dialog OK");
+
+            Assert.True(await Outbox.SendPendingMessages());
+            Assert.Null((string)Patrol(device, 2003)["AssignedUsername"]);
+            Assert.Equal("UNASSIGNED", (string)Patrol(device, 2003)["Status"]);
+        }
+
+        [Fact]
+        public async Task A_request_for_a_lot_another_driver_patrols_is_refused_and_the_driver_is_told_why()
+        {
+            using var device = new StartHost();
+            Patrol(device, 2003)["AssignedUsername"] = "spotter1";
+            using var host = LogInAt(device, null);
+            OpenLotFromMap(host, 2);
+            host.Act("item rangerCategoryListView 0");
+            host.Act("tap ranger_pp_lotdetail_lotassignment_button_assign");
+            // The outbox sends at once; the refusal shows in a toast on whichever screen comes next.
+            var screen = host.Act("tap ranger_pp_lotdetail_lotassignment_request_button_submit");
+
+            // The refusal is reported and the request dropped: sending it again would be refused again.
+            Assert.True(await Outbox.SendPendingMessages());
+            screen += host.Act("wait 0.5");
+
+            Assert.Contains("The server rejected a transaction.", screen);
+            Assert.Contains("Reason: The lot is patrolled by another driver.", screen);
+            Assert.Equal(0, await Outbox.GetPendingMessageCount());
+            Assert.Equal("spotter1", (string)Patrol(device, 2003)["AssignedUsername"]);
+        }
     }
 }
