@@ -21,6 +21,10 @@ namespace QuameFen.Tests.Lots
         // 2003 Market Square Lot A (Virginia Beach, about 27 km east).
         private const string AT_BAYVIEW_NORTH = "location 36.8508 -76.2859";
         private const string AT_MARKET_SQUARE = "location 36.8529 -75.978";
+        // About 2.2 km west of the Bayview lots: within the nearby distance (2.5 miles), beyond the
+        // server's auto-assign radius (1609 m). Each log in asks for an auto-assignment 10 s later,
+        // so one from an earlier test may come in the middle of a test: from here it assigns nothing.
+        private const string WEST_OF_BAYVIEW = "location 36.8508 -76.31";
 
         private static OutboxBackgroundModel Outbox => TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>();
 
@@ -40,16 +44,28 @@ namespace QuameFen.Tests.Lots
         private static HostSession LogInAt(StartHost device, string sLocation)
         {
             var host = device.Boot();
-            host.Act("wait 1");
-            if (sLocation != null) host.Act(sLocation);
             StartHost.LogIn(host, "driver1", "patrol123");
+            // The foreground service, which hands fixes to the app, has started by now.
+            if (sLocation != null) host.Act(sLocation);
             return host;
+        }
+
+        /// <summary>The screen once it shows sText: a map fills in off the main thread when it is ready.</summary>
+        private static string Until(HostSession host, string sText)
+        {
+            var screen = host.Screen();
+            for (int i = 0; i < 50 && !screen.Contains(sText); i++)
+            {
+                screen = host.Act("wait 0.1");
+            }
+            return screen;
         }
 
         /// <summary>All Lots, then marker N's info window, then a tap on it.</summary>
         private static string OpenLotFromMap(HostSession host, int iMarker)
         {
             host.Act("item list 1");
+            Until(host, "[2] marker");
             host.Act("item FragmentPropertyMap_Map " + iMarker);
             return host.Act("tap FragmentPropertyMap_Map");
         }
@@ -87,15 +103,15 @@ namespace QuameFen.Tests.Lots
         {
             using var device = new StartHost();
             AssignOnServer(device, 2003);
-            using var host = LogInAt(device, AT_BAYVIEW_NORTH);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
             host.Act("item list 0");
 
             var screen = host.Act("menu actionAssignNearbyLots");
 
             Assert.Equal("LotAddNearbyListActivity", StartHost.TopActivity);
             Assert.Contains("list ListView (2 rows)", screen);
-            Assert.Contains("[0] [x]  | Bayview North Lot | Bayview Apartments | 0 feet away at ", screen);
-            Assert.Contains("[1] [x]  | Bayview Garage | Bayview Apartments | 275 feet away at ", screen);
+            Assert.Contains("[0] [x]  | Bayview North Lot | Bayview Apartments | 1.33 miles away at ", screen);
+            Assert.Contains("[1] [x]  | Bayview Garage | Bayview Apartments | 1.38 miles away at ", screen);
             Assert.Contains("0 pendings waiting for scan,  0 violations not verified", screen);
 
             host.Act("check request_assignment_switch on");
@@ -133,9 +149,10 @@ namespace QuameFen.Tests.Lots
             Assert.Contains("list ListView (0 rows)", screen);
             screen = host.Act("tap button_toggle_select");
             Assert.Contains("\"No lots will be assigned.\\n\\nNo lots will be unassigned.\"", screen);
-            host.Act("dialog OK");
+            screen = host.Act("dialog OK");
 
-            Assert.Equal(0, await Outbox.GetPendingMessageCount());
+            Assert.DoesNotContain("Lot assignment has been requested", screen);
+            Assert.True(await Outbox.SendPendingMessages());
             // No job was made for the unpatrolled lot 2002.
             Assert.Equal(2, device.BackEnd.Rows("patrols").Count());
         }
@@ -145,9 +162,10 @@ namespace QuameFen.Tests.Lots
         public void The_map_shows_the_seeded_lots_and_a_markers_info_window_opens_the_lot_menu()
         {
             using var device = new StartHost();
-            using var host = LogInAt(device, AT_BAYVIEW_NORTH);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
 
-            var screen = host.Act("item list 1");
+            host.Act("item list 1");
+            var screen = Until(host, "[2] marker");
 
             Assert.Equal("PropertyMapActivity", StartHost.TopActivity);
             Assert.Contains("marker  at 36.8508,-76.2859", screen);
@@ -170,7 +188,7 @@ namespace QuameFen.Tests.Lots
         public void The_properties_list_shows_the_companys_properties()
         {
             using var device = new StartHost();
-            using var host = LogInAt(device, null);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
 
             host.Act("start RalvoBex.Legacy.Droid.UI.Properties.ListActivity");
             // The list shows after the screen's two-second busy view.
@@ -186,7 +204,7 @@ namespace QuameFen.Tests.Lots
         {
             using var device = new StartHost();
             AssignOnServer(device, 2001);
-            using var host = LogInAt(device, null);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
 
             var screen = host.Act("start RalvoBex.Legacy.Droid.UI.Patrols.ListActivity");
             Assert.Contains("[0] Bayview North Lot | Bayview Apartments | Nightly patrol | 0 violations", screen);
@@ -204,8 +222,7 @@ namespace QuameFen.Tests.Lots
         public void The_lot_summary_shows_the_lots_fields_and_hands_directions_to_the_map_app()
         {
             using var device = new StartHost();
-            using var host = LogInAt(device, null);
-            Assert.Contains("[0] marker  at 36.8512,-76.2851", host.Act("item list 1"));
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
             OpenLotFromMap(host, 0);
 
             var screen = host.Act("item rangerCategoryListView 1");
@@ -226,12 +243,11 @@ namespace QuameFen.Tests.Lots
         public void The_lot_location_map_shows_the_selected_lot_and_hands_directions_to_the_map_app()
         {
             using var device = new StartHost();
-            using var host = LogInAt(device, null);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
             OpenLotFromMap(host, 2);
 
             host.Act("start RalvoBex.Legacy.Droid.UI.LotDetail.LotLocation.LotLocationMapActivity");
-            // The map fills in once it is ready, off the main thread.
-            var screen = host.Act("wait 0.5");
+            var screen = Until(host, "[0] marker");
 
             Assert.Contains("camera: 36.8529,-75.978 zoom 17", screen);
             Assert.Contains("[0] marker  at 36.8529,-75.978", screen);
@@ -245,7 +261,7 @@ namespace QuameFen.Tests.Lots
         public async Task A_lot_assignment_request_for_the_property_and_then_its_cancellation_reach_the_server()
         {
             using var device = new StartHost();
-            using var host = LogInAt(device, null);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
             OpenLotFromMap(host, 2);
 
             var screen = host.Act("item rangerCategoryListView 0");
@@ -281,7 +297,7 @@ namespace QuameFen.Tests.Lots
         {
             using var device = new StartHost();
             Patrol(device, 2003)["AssignedUsername"] = "spotter1";
-            using var host = LogInAt(device, null);
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
             OpenLotFromMap(host, 2);
             host.Act("item rangerCategoryListView 0");
             host.Act("tap ranger_pp_lotdetail_lotassignment_button_assign");

@@ -288,6 +288,9 @@ namespace RalvoBex.Legacy.Droid.UI.Properties
 						    // Add a specialized information window adapter for this fragment.
 						    this.ClusterManager.MarkerCollection.SetInfoWindowAdapter(new LotInfoWindowAdapter(this.Activity, this.Activity.LayoutInflater, null));
 
+						    // Draw the markers now: a refresh keeps the camera, so no camera idle comes to draw them.
+						    this.ClusterManager.Cluster();
+
 						    Logger.Trace("[PropertyMapFragment:UpdateMap] Camera");
 
 						    // Do we need to auto-position the camera? (typically first load only).
