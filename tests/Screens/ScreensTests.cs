@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using QuameFen.Shared.Core.Communication.SignalR.Messages;
 using QuameFen.Shared.Core.Models.Outbox;
@@ -46,7 +47,7 @@ namespace QuameFen.Tests.Screens
 
             host.Act("item list 3");
             screen = host.Act("wait 1");
-            Assert.Contains("[0] Message from Dispatch", screen);
+            Assert.Contains("] Message from Dispatch | ", screen);
         }
 
         [Fact]
@@ -55,6 +56,7 @@ namespace QuameFen.Tests.Screens
             using var device = new StartHost();
             using var host = device.Boot();
             StartHost.LogIn(host, "driver1", "patrol123");
+            host.Act("wait 1");
 
             Assert.True(await PushDispatchMessage());
             var screen = host.Act("wait 1");
@@ -63,15 +65,17 @@ namespace QuameFen.Tests.Screens
             host.Act("item list 3");
             screen = host.Act("wait 1");
             Assert.Equal("RangerAppAlertsActivity", StartHost.TopActivity);
-            Assert.Contains("ListVwPatrols ListView (1 rows)", screen);
-            Assert.Contains("[0] Message from Dispatch | Tow requested at Bayview North Lot, fire lane. | ID #1 created ", screen);
+            // Other alerts the app records meanwhile (e.g. a rejected auto-assignment) are listed too.
+            Assert.Single(DispatchRows(screen));
+            Assert.Contains("] Message from Dispatch | Tow requested at Bayview North Lot, fire lane. | ID #", screen);
 
             Assert.True(await PushDispatchMessage());
             host.Act("menu action_refresh");
             screen = host.Act("wait 1");
-            Assert.Contains("ListVwPatrols ListView (2 rows)", screen);
-            Assert.Contains("| ID #2 created ", screen);
+            Assert.Equal(2, DispatchRows(screen).Count);
         }
+
+        private static MatchCollection DispatchRows(string screen) => Regex.Matches(screen, @"\] Message from Dispatch \| .* \| ID #\d+ created ");
 
         [Fact]
         public async Task A_sent_outbox_message_is_listed_in_the_app_event_log()
@@ -86,7 +90,7 @@ namespace QuameFen.Tests.Screens
             host.Act("wait 1");
             var screen = host.Act("item list 4");
             Assert.Equal("RangerAppEventsActivity", StartHost.TopActivity);
-            Assert.Contains("[0] Outbox QuameFen.Shared.Core.Models.RalvoBex.Patrols.OutboxMessages.PatrolAssignmentRequestOutboxMessage | bSent=True", screen);
+            Assert.Contains("] Outbox QuameFen.Shared.Core.Models.RalvoBex.Patrols.OutboxMessages.PatrolAssignmentRequestOutboxMessage | bSent=True", screen);
             Assert.Contains("Communication/Informative created ", screen);
         }
 
