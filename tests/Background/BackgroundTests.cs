@@ -17,6 +17,7 @@ using QuameFen.Shared.Core.WebServices.RalvoBex.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.GetViolationByID;
 using QuameFen.Tests.Start;
 using QuameFen.Tests.WebServices;
+using RalvoBex.Legacy.Droid.Services.Platform.Core;
 using TinyIoC;
 using Xunit;
 
@@ -87,6 +88,20 @@ namespace QuameFen.Tests.Background
             var result = await BackEndFixture.Invoke<GetViolationByIDRequest, GetViolationByIDRequestPayload, GetViolationByIDResponse, GetViolationByIDResponsePayload, GetViolationByIDService>(
                 new GetViolationByIDRequestPayload { ID = violationID });
             return result.Result.Violations.Single();
+        }
+
+        [Fact]
+        public async Task The_foreground_service_runs_from_the_start_and_its_queue_runs_work_handed_to_it()
+        {
+            using var device = new StartHost();
+            using var host = device.Boot();
+
+            Assert.Contains("notification: #1234 [FenriTia.ForegroundService] (ongoing) RalvoBex is running", host.Act("wait 1"));
+            Assert.Contains(typeof(Microsoft.AppCenter.Crashes.Crashes), Microsoft.AppCenter.AppCenter.StartedServices);
+            var ran = new TaskCompletionSource<bool>();
+            var service = TinyIoCContainer.Current.Resolve<IDroidForegroundService>();
+            Assert.True(service.Enqueue(new DroidServiceWorkItem { Name = "probe", FuncAsync = () => { ran.SetResult(true); return Task.CompletedTask; } }));
+            Assert.Same(ran.Task, await Task.WhenAny(ran.Task, Task.Delay(5000)));
         }
 
         [Fact]
