@@ -8,7 +8,6 @@ using QuameFen.Shared.Core.Database.Common.AppAlerts;
 using QuameFen.Shared.Core.Database.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.FileSystem;
-using QuameFen.Shared.Core.Models.Geolocation;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
@@ -181,9 +180,9 @@ namespace QuameFen.Tests.Background
 
             // The server refuses a violation of a permitted plate; the driver is told.
             await SaveViolation("RES1001");
-            var alerts = await Until(() => TinyIoCContainer.Current.Resolve<AppAlertDataModel>().QueryAppAlerts(), a => a.Count > 0);
+            var alerts = await Until(() => TinyIoCContainer.Current.Resolve<AppAlertDataModel>().QueryAppAlerts(), a => a.Any(x => x.Title == "Violation not Created"));
 
-            Assert.Equal("Violation not Created", alerts.Single().Title);
+            Assert.Contains("RES1001", alerts.Single(a => a.Title == "Violation not Created").Message);
             var screen = host.Act("show");
             Assert.Contains("Violation not Created - Violation could not be created.", screen);
             Assert.Contains("sound: playing", screen);
@@ -211,18 +210,24 @@ namespace QuameFen.Tests.Background
         }
 
         [Fact]
-        public void A_location_change_reaches_the_position_model()
+        public async Task A_position_change_reorders_My_Lots()
         {
             using var device = new StartHost();
-            using var host = device.Boot();
-            // The foreground service, which listens for fixes, starts half a second after OnCreate.
-            Assert.Contains("RalvoBex is running", host.Act("wait 1"));
+            using var host = LogIn(device);
+            host.Act("item list 0");
+            Assert.Contains("Bayview North Lot", host.Act("menu actionAssignNearbyLots"));
+            host.Act("tap button_toggle_select");
+            host.Act("dialog OK");
+            Assert.Equal(0, await Until(() => TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().GetPendingMessageCount(), n => n == 0));
+            // My Lots reads the patrols and the position each time it opens (the menu takes one tap a second).
+            string MyLots() { host.Act("back"); host.Act("wait 1"); return host.Act("item list 0"); }
 
-            host.Act("location 40.7128 -74.006");
+            Assert.Contains("[0] Bayview North Lot", MyLots());
+            host.Act("location 36.8513 -76.2850");
+            var screen = MyLots();
 
-            var position = TinyIoCContainer.Current.Resolve<GeolocationBackgroundModel>().LastPosition;
-            Assert.Equal(40.7128, position.Latitude);
-            Assert.Equal(-74.006, position.Longitude);
+            Assert.Contains("[0] Bayview Garage | Bayview Apartments | 47 feet away", screen);
+            Assert.Contains("[1] Bayview North Lot", screen);
         }
     }
 }
