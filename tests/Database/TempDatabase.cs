@@ -30,7 +30,9 @@ namespace QuameFen.Tests.Database
         public void Dispose()
         {
             Manager.Connection.CloseAsync().Wait();
-            Directory.Delete(m_sFolder, true);
+            // Background loops of other tests' apps may still touch the current database: a
+            // folder that can't be removed yet is left to the temp folder's cleanup.
+            try { Directory.Delete(m_sFolder, true); } catch (IOException) { }
         }
     }
 }
