@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using AndroidHost;
 using Newtonsoft.Json.Linq;
+using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Tests.Start;
 using TinyIoC;
@@ -96,6 +97,30 @@ namespace QuameFen.Tests.Lots
             screen = host.Act("item list 0");
             Assert.Contains("SHOWING FARTHEST", screen);
             Assert.Contains("[0] Market Square Lot A | Market Square | 17.02 miles away", screen);
+        }
+
+        [Fact]
+        public async Task A_lot_with_a_tow_now_violation_comes_first_in_every_order_with_its_counts()
+        {
+            using var device = new StartHost();
+            AssignOnServer(device, 2001, 2003);
+            using var host = LogInAt(device, AT_MARKET_SQUARE);
+            // As the violation form stores one made on the device with Tow Now on.
+            Assert.True(await TinyIoCContainer.Current.Resolve<ViolationDataModel>().InsertOfflineViolation(
+                new Violation { OfflineID = "TOW1", CompanyLotID = 2001, Status = "NEW", IsTowNow = true }));
+
+            var screen = host.Act("item list 0");
+            Assert.Contains("[0] Bayview North Lot | Bayview Apartments | 17.02 miles away at ", screen);
+            Assert.Contains("| 1 violation (1 tow now)", screen);
+            Assert.Contains("[1] Market Square Lot A | Market Square | 0 feet away at ", screen);
+
+            host.Act("tap buttonToggle");
+            host.Act("wait 1");
+            host.Act("tap buttonToggle");
+            host.Act("wait 1");
+            screen = host.Act("tap buttonToggle");
+            Assert.Contains("SHOWING NAME (Z-A)", screen);
+            Assert.Contains("[0] Bayview North Lot", screen);
         }
 
         [Fact]
