@@ -37,5 +37,25 @@ namespace Shared.Legacy.Merged.Droid.Services.PermissionManager
 
             return await CheckAndRequestPermission<TPermission>(permissionPrompt, permissionPrompt);
         }
+
+        /// <summary>
+        /// Precise when fine location is granted, approximate when only coarse location is.
+        /// </summary>
+        public override Task<PermissionLocationAccuracyStatus> CheckPermissionLocationAccuracy()
+        {
+            var eStatus = PermissionLocationAccuracyStatus.Unknown;
+
+            var oContext = Android.App.Application.Context;
+            if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(oContext, Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted)
+            {
+                eStatus = PermissionLocationAccuracyStatus.Precise;
+            }
+            else if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(oContext, Android.Manifest.Permission.AccessCoarseLocation) == Android.Content.PM.Permission.Granted)
+            {
+                eStatus = PermissionLocationAccuracyStatus.Approximate;
+            }
+
+            return Task.FromResult(eStatus);
+        }
     }
 }
