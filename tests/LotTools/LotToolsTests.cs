@@ -76,12 +76,16 @@ namespace QuameFen.Tests.LotTools
             using var device = new StartHost();
             using var host = await LogInOnLot(device, 2001);
 
+            // The lot's violation types come with its violations, when the violation list is refreshed.
+            host.Act("start ViolationListActivity");
+            host.Act("menu outr_shared_common_list_action_refresh");
+            host.Act("wait 1");
             var screen = host.Act("start ViolationTypeListActivity");
 
             Assert.Equal("ViolationTypeListActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_violation_type_list_listview ListView (3 rows)", screen);
-            Assert.Contains("No Permit | Category: Permit | Blocks: No", screen);
-            Assert.Contains("Fire Lane | Category: Safety | Blocks: No", screen);
+            Assert.Contains("[0] No Permit | Category: Permit | Blocks: Yes", screen);
+            Assert.Contains("[2] Expired Tags | Category: Vehicle | Blocks: No", screen);
         }
 
         [Fact]
@@ -172,6 +176,33 @@ namespace QuameFen.Tests.LotTools
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_validpermit_textview TextView \"No\"", screen);
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_summary_textview TextView \"No Permit\"", screen);
             Assert.Contains("expired or was cancelled", screen);
+        }
+
+        [Fact]
+        public async Task Add_violation_from_a_space_or_a_browsed_plate_hands_over_to_the_add_screens()
+        {
+            using var device = new StartHost();
+            using var host = await LogInOnLot(device, 2001);
+            var cache = TinyIoCContainer.Current.Resolve<ICacheService>();
+
+            host.Act("start AssignedSpacesListActivity");
+            host.Act("menu ranger_activity_pp_assigned_space_detail_add_violation");
+            Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
+            Assert.Equal("AssignedSpacesListActivity", cache.ViolationAddCache.ReturnActivity?.Name);
+            host.Act("back");
+
+            // Adding from the plate list asks for precise location all the time (the host allows it).
+            host.Act("start BrowsePlatesListActivity");
+            host.Act("menu AddMenuItem");
+            Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
+            Assert.Equal("BrowsePlatesListActivity", cache.ViolationAddCache.ReturnActivity?.Name);
+            host.Act("back");
+
+            host.Act("item ListView_Plates 1");
+            var screen = host.Act("menu ralvobex_lotdetail_browseplates_result_menu_issuecitation");
+            Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
+            Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"RES1001\"", screen);
+            Assert.Equal("CategoryActivity", cache.ViolationAddCache.ReturnActivity?.Name);
         }
 
         private static Task<string> PatrolJob(StartHost device, long patrolJobID) =>
