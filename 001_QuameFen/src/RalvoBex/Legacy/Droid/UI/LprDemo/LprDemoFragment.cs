@@ -37,7 +37,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprDemo {
         /// </summary>
         public LprDemoFragment () {
             var httpClient = new HttpClient(new HttpLoggingHandler(null)) {
-                BaseAddress = new Uri(OPENALPR_BASE_URL)
+                BaseAddress = new Uri(RalvoBex.Legacy.Droid.WebServices.OpenAlpr.OpenAlprService.GetBaseUrl())
             };
             OpenAlprApi = RestService.For<IOpenAlprApi>(httpClient);
         }
