@@ -1,0 +1,206 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using AndroidHost;
+using Newtonsoft.Json.Linq;
+using QuameFen.Shared.Core.Models.Outbox;
+using QuameFen.Tests.Start;
+using RalvoBex.Legacy.Droid.WebServices.OpenAlpr;
+using TinyIoC;
+using Xunit;
+
+namespace QuameFen.Tests.Violations
+{
+    /// <summary>
+    /// J17-J19 through the host, from the Application's start with the seeded server: the lot's
+    /// violation list, adding a violation from a plate photo, checking a plate; then the refused
+    /// inputs. The driver has the patrol of lot 2001 (Bayview North) and stands on it.
+    /// </summary>
+    [Collection("BackEnd")]
+    public class ViolationScreensTests
+    {
+        private sealed class LotDevice : IDisposable
+        {
+            private readonly string previousOpenAlpr = Environment.GetEnvironmentVariable(OpenAlprService.OPENALPR_URL_VARIABLE);
+
+            public StartHost Device { get; } = new StartHost();
+
+            public LotDevice()
+            {
+                Environment.SetEnvironmentVariable(OpenAlprService.OPENALPR_URL_VARIABLE, Device.Url.Replace("/pp/", "/v3"));
+                var patrol = Device.BackEnd.Rows("patrols").Single(p => (long)p["CompanyLotID"] == 2001);
+                patrol["AssignedUsername"] = "driver1";
+                patrol["Status"] = "ASSIGNED";
+                // The picture in front of the camera: a 32x16 JPEG header (the stand-in reads no pixels).
+                Directory.CreateDirectory(Path.Combine(Device.Home, "camera"));
+                File.WriteAllBytes(Path.Combine(Device.Home, "camera", "plate.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xC0, 0x00, 0x11, 0x08, 0x00, 0x10, 0x00, 0x20, 0x03, 0x01, 0x22, 0x00, 0x02, 0x11, 0x01, 0x03, 0x11, 0x01, 0xFF, 0xD9 });
+            }
+
+            /// <summary>Logs in on the lot, opens it from My Lots and picks a row of its menu.</summary>
+            public HostSession OpenLotMenuRow(int row)
+            {
+                var host = Device.Boot();
+                host.Act("wait 1");
+                host.Act("location 36.8508 -76.2859");
+                StartHost.LogIn(host, "driver1", "patrol123");
+                host.Act("item list 0");
+                host.Act("item listView 0");
+                Assert.Equal("CategoryActivity", StartHost.TopActivity);
+                host.Act("wait 1");
+                host.Act("item rangerCategoryListView " + row);
+                return host;
+            }
+
+            public void Dispose()
+            {
+                Environment.SetEnvironmentVariable(OpenAlprService.OPENALPR_URL_VARIABLE, previousOpenAlpr);
+                Device.Dispose();
+            }
+        }
+
+        private const int VIOLATIONS = 0, CHECK_PLATE = 2;
+
+        [Fact]
+        public void The_lots_list_comes_from_the_server_on_refresh_sorts_and_opens_a_violation()
+        {
+            using var lot = new LotDevice();
+            var seeded = lot.Device.BackEnd.Rows("violations").Single(v => (long)v["violationID"] == 100001);
+            var newer = (JObject)seeded.DeepClone();
+            newer["violationID"] = 100050;
+            newer["license"] = "LST7007";
+            newer["vehicleDescription"] = "2020 Blue Honda Civic";
+            newer["createdDate"] = "2026-03-01T10:00:00Z";
+            ((JArray)seeded.Parent).Add(newer);
+            using var host = lot.OpenLotMenuRow(VIOLATIONS);
+            Assert.Equal("ViolationListActivity", StartHost.TopActivity);
+
+            var screen = host.Act("menu outr_shared_common_list_action_refresh");
+
+            Assert.Contains("ranger_pp_lotdetail_violations_list_list ListView (2 rows)", screen);
+            Assert.Contains("ranger_pp_lotdetail_violations_list_toggle Button \"SHOWING NEWEST\"", screen);
+            Assert.Contains("[0] 2020 Blue Honda Civic\nPlate: LST7007 (VA)", screen);
+            Assert.Contains("[1] 2015 Red Ford F-150\nPlate: WRN5005 (VA) | Fire Lane | 9 feet away at ", screen);
+            Assert.Contains("| Violation Status: Warning  (", screen);
+            Assert.Contains("| ID # 100001 created ", screen);
+
+            host.Act("wait 1");
+            screen = host.Act("tap ranger_pp_lotdetail_violations_list_toggle");
+            Assert.Contains("\"SHOWING OLDEST\"", screen);
+            Assert.Contains("[0] 2015 Red Ford F-150", screen);
+
+            screen = host.Act("item ranger_pp_lotdetail_violations_list_list 0");
+            Assert.Equal("CategoryActivity", StartHost.TopActivity);
+            Assert.Contains("== Violation Detail - 2015 Red Ford F-150 (CategoryActivity) ==", screen);
+        }
+
+        [Fact]
+        public async Task A_plate_photo_is_read_the_form_saved_and_the_violation_reaches_the_server()
+        {
+            using var lot = new LotDevice();
+            using var host = lot.OpenLotMenuRow(VIOLATIONS);
+            host.Act("menu outr_shared_common_list_action_refresh");
+
+            var screen = host.Act("menu ranger_tows_list_action_add");
+            Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
+            Assert.Contains("lpr_status TextView \"Take Picture for LPR\"", screen);
+
+            // A read of 94.5% goes on to the form by itself.
+            screen = host.Act("tap picture");
+            Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
+            Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"ABC1234\"", screen);
+            Assert.Contains("ranger_pp_violation_add_state_spinner Spinner = \"VA\"", screen);
+            Assert.Contains("(0 of 4:  <Violation Type>  | No Permit | Fire Lane | Expired Tags)", screen);
+
+            host.Act("item ranger_pp_violation_add_type_spinner 2");
+            host.Act("type ranger_pp_violation_add_space_edittext A12");
+            host.Act("check ranger_pp_violation_add_townow_switch on");
+            host.Act("type ranger_pp_violation_add_notes_edittext Blocking the gate");
+            host.Act("wait 1");
+            host.Act("tap ranger_pp_violation_add_save_button");
+            Assert.True(await TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().SendPendingMessages());
+
+            var saved = lot.Device.BackEnd.Rows("violations").Single(v => (string)v["license"] == "ABC1234");
+            Assert.Equal(100002L, (long)saved["violationID"]);
+            Assert.Equal(72L, (long)saved["violationTypeID"]);
+            Assert.Equal("A12", (string)saved["space"]);
+            Assert.True((bool)saved["isTowNow"]);
+            Assert.Equal("Blocking the gate", (string)saved["driverNotes"]);
+            Assert.Equal("ViolationListActivity", StartHost.TopActivity);
+            screen = host.Act("menu outr_shared_common_list_action_refresh");
+            Assert.Contains("Plate: ABC1234 (VA) | Fire Lane | ", screen);
+            Assert.Contains("| ID # 100002 created ", screen);
+            Assert.Contains("| Tow Now", screen);
+        }
+
+        [Fact]
+        public void A_plate_with_a_permit_and_one_without_show_the_servers_status_and_add_carries_the_plate()
+        {
+            using var lot = new LotDevice();
+            using var host = lot.OpenLotMenuRow(CHECK_PLATE);
+            Assert.Equal("CheckPlateLprActivity", StartHost.TopActivity);
+
+            var screen = host.Act("tap picture");
+            Assert.Equal("CheckPlateEntryActivity", StartHost.TopActivity);
+            Assert.Contains("rangerCheckPlateEntryLicensePlateEditText EditText \"ABC1234\"", screen);
+
+            host.Act("type rangerCheckPlateEntryLicensePlateEditText RES1001");
+            screen = host.Act("tap rangerCheckPlateEntryCheckPlateButton");
+            Assert.Equal("CheckPlateResultActivity", StartHost.TopActivity);
+            Assert.Contains("rangerLicensePlateStatus TextView \"PERMIT\"", screen);
+            Assert.Contains("rangerCheckPlateResultLicensePlateTextView TextView \"RES1001 (VA)\"", screen);
+            Assert.Contains("rangerCheckPlateResultPermitTextView TextView \"Yes\"", screen);
+
+            host.Act("back");
+            host.Act("type rangerCheckPlateEntryLicensePlateEditText ZZZ4321");
+            host.Act("wait 1");
+            screen = host.Act("tap rangerCheckPlateEntryCheckPlateButton");
+            Assert.Contains("rangerLicensePlateStatus TextView \"NO PERMIT\"", screen);
+            Assert.Contains("rangerCheckPlateResultPermitTextView TextView \"No\"", screen);
+            Assert.Contains("rangerCheckPlateResultDescriptionTextView TextView \"No permit on file for this plate at this lot.\"", screen);
+
+            screen = host.Act("menu action_add");
+            Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
+            Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"ZZZ4321\"", screen);
+            Assert.Contains("ranger_pp_violation_add_state_spinner Spinner = \"VA\"", screen);
+        }
+
+        [Fact]
+        public void An_empty_plate_is_refused_with_the_apps_message()
+        {
+            using var lot = new LotDevice();
+            using var host = lot.OpenLotMenuRow(CHECK_PLATE);
+            host.Act("tap picture");
+
+            host.Act("type rangerCheckPlateEntryLicensePlateEditText ");
+            var screen = host.Act("tap rangerCheckPlateEntryCheckPlateButton");
+
+            Assert.Contains("dialog: \"Validation Error\" \"License Number and License State are required.\"", screen);
+            host.Act("dialog OK");
+            Assert.Equal("CheckPlateEntryActivity", StartHost.TopActivity);
+        }
+
+        [Fact]
+        public void The_form_refuses_a_violation_without_a_type_or_without_plate_make_model_and_VIN()
+        {
+            using var lot = new LotDevice();
+            using var host = lot.OpenLotMenuRow(VIOLATIONS);
+            host.Act("menu outr_shared_common_list_action_refresh");
+            host.Act("menu ranger_tows_list_action_add");
+            host.Act("tap picture");
+
+            var screen = host.Act("tap ranger_pp_violation_add_save_button");
+            Assert.Contains("dialog: \"Validation Error\" \"Please select a Violation Type.\"", screen);
+            host.Act("dialog OK");
+
+            host.Act("item ranger_pp_violation_add_type_spinner 1");
+            host.Act("type ranger_pp_violation_add_license_edittext ");
+            host.Act("wait 1");
+            screen = host.Act("tap ranger_pp_violation_add_save_button");
+            Assert.Contains("dialog: \"Validation Error\" \"Please enter a Make/Model, a License Number, or a VIN.\"", screen);
+            host.Act("dialog OK");
+            Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
+            Assert.DoesNotContain(lot.Device.BackEnd.Rows("violations"), v => (long)v["violationID"] != 100001);
+        }
+    }
+}
