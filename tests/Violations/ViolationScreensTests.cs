@@ -202,5 +202,22 @@ namespace QuameFen.Tests.Violations
             Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
             Assert.DoesNotContain(lot.Device.BackEnd.Rows("violations"), v => (long)v["violationID"] != 100001);
         }
+
+        [Fact]
+        public void A_picture_the_recognition_cannot_read_stays_on_the_camera_and_Next_opens_an_empty_form()
+        {
+            using var lot = new LotDevice();
+            File.WriteAllText(Path.Combine(lot.Device.Home, "camera", "plate.jpg"), "not an image");
+            using var host = lot.OpenLotMenuRow(VIOLATIONS);
+            host.Act("menu ranger_tows_list_action_add");
+
+            var screen = host.Act("tap picture");
+
+            Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
+            Assert.Contains("lpr_status TextView \"No response from server\"", screen);
+            screen = host.Act("tap oBtnNext");
+            Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
+            Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"\"", screen);
+        }
     }
 }
