@@ -29,15 +29,26 @@ namespace QuameFen.Tests.LotTools
             return host;
         }
 
+        /// <summary>The lot menu offers a lot's spaces and violation types once the driver patrols it.</summary>
+        private static async Task<HostSession> LogInOnPatrolledLot(StartHost device, long companyLotID)
+        {
+            var host = await LogInOnLot(device, companyLotID);
+            Assert.True(await new PatrolModel().RequestPatrolAssignment(companyLotID));
+            Assert.True(await SendOutbox());
+            host.Act("start RalvoBex.Legacy.Droid.UI.LotDetail.CategoryActivity");
+            return host;
+        }
+
         private static Task<bool> SendOutbox() => TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().SendPendingMessages();
 
         [Fact]
         public async Task Assigned_spaces_come_from_the_server_on_refresh_and_follow_the_sort_toggle()
         {
             using var device = new StartHost();
-            using var host = await LogInOnLot(device, 2001);
+            using var host = await LogInOnPatrolledLot(device, 2001);
 
-            var screen = host.Act("start AssignedSpacesListActivity");
+            var screen = host.Act("item rangerCategoryListView 1");
+            Assert.Equal("AssignedSpacesListActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_assigned_space_list_data_container ListView (0 rows)", screen);
 
             screen = host.Act("menu ranger_activity_pp_assigned_space_detail_refresh");
@@ -74,13 +85,14 @@ namespace QuameFen.Tests.LotTools
         public async Task The_lots_violation_types_are_listed_with_category_and_blocking()
         {
             using var device = new StartHost();
-            using var host = await LogInOnLot(device, 2001);
+            using var host = await LogInOnPatrolledLot(device, 2001);
 
             // The lot's violation types come with its violations, when the violation list is refreshed.
-            host.Act("start ViolationListActivity");
+            host.Act("item rangerCategoryListView 0");
             host.Act("menu outr_shared_common_list_action_refresh");
             host.Act("wait 1");
-            var screen = host.Act("start ViolationTypeListActivity");
+            host.Act("back");
+            var screen = host.Act("item rangerCategoryListView 5");
 
             Assert.Equal("ViolationTypeListActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_violation_type_list_listview ListView (3 rows)", screen);
@@ -158,6 +170,9 @@ namespace QuameFen.Tests.LotTools
             Assert.Contains("PermitStatusTextView TextView \"GUEST PERMIT\"", screen);
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_plate_textview TextView \"GST2002 (VA)\"", screen);
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_validguestpermit_textview TextView \"Yes\"", screen);
+
+            host.Act("tap ralvoBex_lotDetail_browsePlates_result_done_button_button");
+            Assert.Equal("CategoryActivity", StartHost.TopActivity);
         }
 
         [Fact]
