@@ -118,6 +118,8 @@ namespace QuameFen.Tests.Violations
             host.Act("type ranger_pp_violation_add_notes_edittext Blocking the gate");
             host.Act("wait 1");
             host.Act("tap ranger_pp_violation_add_save_button");
+            host.Act("wait 1");
+            Assert.Equal("ViolationListActivity", StartHost.TopActivity);
             Assert.True(await TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().SendPendingMessages());
 
             var saved = lot.Device.BackEnd.Rows("violations").Single(v => (string)v["license"] == "ABC1234");
@@ -126,7 +128,6 @@ namespace QuameFen.Tests.Violations
             Assert.Equal("A12", (string)saved["space"]);
             Assert.True((bool)saved["isTowNow"]);
             Assert.Equal("Blocking the gate", (string)saved["driverNotes"]);
-            Assert.Equal("ViolationListActivity", StartHost.TopActivity);
             screen = host.Act("menu outr_shared_common_list_action_refresh");
             Assert.Contains("Plate: ABC1234 (VA) | Fire Lane | ", screen);
             Assert.Contains("| ID # 100002 created ", screen);
