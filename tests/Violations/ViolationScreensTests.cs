@@ -61,6 +61,13 @@ namespace QuameFen.Tests.Violations
 
         private const int VIOLATIONS = 0, CHECK_PLATE = 2;
 
+        /// <summary>Acts, then gives the screen once the server's answer (recognition, refresh, plate status) is in.</summary>
+        private static string Settled(HostSession host, string action)
+        {
+            host.Act(action);
+            return host.Act("wait 1");
+        }
+
         [Fact]
         public void The_lots_list_comes_from_the_server_on_refresh_sorts_and_opens_a_violation()
         {
@@ -75,7 +82,7 @@ namespace QuameFen.Tests.Violations
             using var host = lot.OpenLotMenuRow(VIOLATIONS);
             Assert.Equal("ViolationListActivity", StartHost.TopActivity);
 
-            var screen = host.Act("menu outr_shared_common_list_action_refresh");
+            var screen = Settled(host, "menu outr_shared_common_list_action_refresh");
 
             Assert.Contains("ranger_pp_lotdetail_violations_list_list ListView (2 rows)", screen);
             Assert.Contains("ranger_pp_lotdetail_violations_list_toggle Button \"SHOWING NEWEST\"", screen);
@@ -99,14 +106,14 @@ namespace QuameFen.Tests.Violations
         {
             using var lot = new LotDevice();
             using var host = lot.OpenLotMenuRow(VIOLATIONS);
-            host.Act("menu outr_shared_common_list_action_refresh");
+            Settled(host, "menu outr_shared_common_list_action_refresh");
 
             var screen = host.Act("menu ranger_tows_list_action_add");
             Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
             Assert.Contains("lpr_status TextView \"Take Picture for LPR\"", screen);
 
             // A read of 94.5% goes on to the form by itself.
-            screen = host.Act("tap picture");
+            screen = Settled(host, "tap picture");
             Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"ABC1234\"", screen);
             Assert.Contains("ranger_pp_violation_add_state_spinner Spinner = \"VA\"", screen);
@@ -128,7 +135,7 @@ namespace QuameFen.Tests.Violations
             Assert.Equal("A12", (string)saved["space"]);
             Assert.True((bool)saved["isTowNow"]);
             Assert.Equal("Blocking the gate", (string)saved["driverNotes"]);
-            screen = host.Act("menu outr_shared_common_list_action_refresh");
+            screen = Settled(host, "menu outr_shared_common_list_action_refresh");
             Assert.Contains("Plate: ABC1234 (VA) | Fire Lane | ", screen);
             Assert.Contains("| ID # 100002 created ", screen);
             Assert.Contains("| Tow Now", screen);
@@ -141,12 +148,12 @@ namespace QuameFen.Tests.Violations
             using var host = lot.OpenLotMenuRow(CHECK_PLATE);
             Assert.Equal("CheckPlateLprActivity", StartHost.TopActivity);
 
-            var screen = host.Act("tap picture");
+            var screen = Settled(host, "tap picture");
             Assert.Equal("CheckPlateEntryActivity", StartHost.TopActivity);
             Assert.Contains("rangerCheckPlateEntryLicensePlateEditText EditText \"ABC1234\"", screen);
 
             host.Act("type rangerCheckPlateEntryLicensePlateEditText RES1001");
-            screen = host.Act("tap rangerCheckPlateEntryCheckPlateButton");
+            screen = Settled(host, "tap rangerCheckPlateEntryCheckPlateButton");
             Assert.Equal("CheckPlateResultActivity", StartHost.TopActivity);
             Assert.Contains("rangerLicensePlateStatus TextView \"PERMIT\"", screen);
             Assert.Contains("rangerCheckPlateResultLicensePlateTextView TextView \"RES1001 (VA)\"", screen);
@@ -155,7 +162,7 @@ namespace QuameFen.Tests.Violations
             host.Act("back");
             host.Act("type rangerCheckPlateEntryLicensePlateEditText ZZZ4321");
             host.Act("wait 1");
-            screen = host.Act("tap rangerCheckPlateEntryCheckPlateButton");
+            screen = Settled(host, "tap rangerCheckPlateEntryCheckPlateButton");
             Assert.Contains("rangerLicensePlateStatus TextView \"NO PERMIT\"", screen);
             Assert.Contains("rangerCheckPlateResultPermitTextView TextView \"No\"", screen);
             Assert.Contains("rangerCheckPlateResultDescriptionTextView TextView \"No permit on file for this plate at this lot.\"", screen);
@@ -171,7 +178,7 @@ namespace QuameFen.Tests.Violations
         {
             using var lot = new LotDevice();
             using var host = lot.OpenLotMenuRow(CHECK_PLATE);
-            host.Act("tap picture");
+            Settled(host, "tap picture");
 
             host.Act("type rangerCheckPlateEntryLicensePlateEditText ");
             var screen = host.Act("tap rangerCheckPlateEntryCheckPlateButton");
@@ -186,9 +193,9 @@ namespace QuameFen.Tests.Violations
         {
             using var lot = new LotDevice();
             using var host = lot.OpenLotMenuRow(VIOLATIONS);
-            host.Act("menu outr_shared_common_list_action_refresh");
+            Settled(host, "menu outr_shared_common_list_action_refresh");
             host.Act("menu ranger_tows_list_action_add");
-            host.Act("tap picture");
+            Settled(host, "tap picture");
 
             var screen = host.Act("tap ranger_pp_violation_add_save_button");
             Assert.Contains("dialog: \"Validation Error\" \"Please select a Violation Type.\"", screen);
@@ -212,7 +219,7 @@ namespace QuameFen.Tests.Violations
             using var host = lot.OpenLotMenuRow(VIOLATIONS);
             host.Act("menu ranger_tows_list_action_add");
 
-            var screen = host.Act("tap picture");
+            var screen = Settled(host, "tap picture");
 
             Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
             Assert.Contains("lpr_status TextView \"No response from server\"", screen);
