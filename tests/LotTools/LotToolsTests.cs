@@ -15,8 +15,8 @@ namespace QuameFen.Tests.LotTools
 {
     /// <summary>
     /// J14-J16 and J20 through the host, from the Application's start: a logged-in driver, a lot
-    /// selected through the app's own PatrolModel (as the lot lists do), then the screen by its
-    /// class name.
+    /// selected through the app's own PatrolModel (as the lot lists do), then the screen from the
+    /// lot menu or, where the code has no way in, by its class name.
     /// </summary>
     [Collection("BackEnd")]
     public class LotToolsTests
