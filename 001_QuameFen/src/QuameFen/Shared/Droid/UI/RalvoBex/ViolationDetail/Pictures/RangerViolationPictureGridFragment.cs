@@ -154,9 +154,10 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Pictures
             if (sTaken != null)
             {
                 await PictureTaken(oViolation);
-
-                TinyIoCContainer.Current.Resolve<DropboxBackgroundModel>().TickleUploader();
                 await PopulateList();
+
+                // The uploader takes it from here; the list shows it uploaded when next populated.
+                TinyIoCContainer.Current.Resolve<DropboxBackgroundModel>().TickleUploader();
             }
         }
 
