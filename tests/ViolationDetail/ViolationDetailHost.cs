@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using AndroidHost;
 using QuameFen.Shared.Core.Database.RalvoBex.Violations;
@@ -13,6 +14,7 @@ using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.GetViolationByI
 using QuameFen.Tests.Start;
 using QuameFen.Tests.WebServices;
 using TinyIoC;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace QuameFen.Tests.ViolationDetail
@@ -26,6 +28,7 @@ namespace QuameFen.Tests.ViolationDetail
     public sealed class ViolationDetailHost : IDisposable
     {
         public const string Menu = "RalvoBex.Legacy.Droid.UI.ViolationDetail.CategoryActivity";
+        public const string ViolationList = "RalvoBex.Legacy.Droid.UI.LotDetail.Violations.ViolationListActivity";
 
         // The seeded violation the office has made tow job 700001 (lot 2002, plate TOW6006).
         public const long TowLot = 2002, TowViolation = 100002;
@@ -43,16 +46,28 @@ namespace QuameFen.Tests.ViolationDetail
 
         public HostSession Boot() => Device.Boot();
 
-        public static async Task<Violation> OpenMenu(HostSession host, long lotID = TowLot, string license = "TOW6006")
+        /// <summary>
+        /// Logs in, opens the lot's violations list (the lot selected as the lot menu selects it),
+        /// refreshes it from the server and taps the violation's row.
+        /// </summary>
+        public static async Task OpenMenu(HostSession host, long lotID = TowLot, string license = "TOW6006")
         {
             host.Act("location 36.8512 -76.2851");
             StartHost.LogIn(host, "driver1", "patrol123");
+            await OpenFromList(host, lotID, license);
+        }
+
+        public static async Task OpenFromList(HostSession host, long lotID = TowLot, string license = "TOW6006")
+        {
             Assert.True(await new PatrolModel().SetSelectedPatrolAndLot(lotID));
-            Assert.True((await new ViolationModel().ExecuteListDeviceConfigBySessionAndLot(lotID)).Success);
-            var violation = (await TinyIoCContainer.Current.Resolve<ViolationDataModel>().QueryViolationsByLot(lotID)).Single(v => v.License == license);
-            Assert.True(await new ViolationModel().SetSelectedViolation(violation));
-            host.Act("start " + Menu);
-            return violation;
+            host.Act("start " + ViolationList);
+            host.Act("menu outr_shared_common_list_action_refresh");
+            var screen = host.Act("wait 1");
+            // A row's text runs over two lines: the vehicle, then "Plate: ...".
+            var row = Regex.Match(screen, @"\[(\d+)\] [^\[]*Plate: " + license + " ");
+            Assert.True(row.Success, screen);
+            host.Act("item ranger_pp_lotdetail_violations_list_list " + row.Groups[1].Value);
+            Assert.Equal("CategoryActivity", StartHost.TopActivity);
         }
 
         /// <summary>Opens the menu's row after the list's double-tap guard has passed.</summary>
@@ -72,6 +87,10 @@ namespace QuameFen.Tests.ViolationDetail
             Assert.True(result.Success, result.ErrorMessage);
             return result.Result.Violations.Single();
         }
+
+        /// <summary>The server's own row of the violation (fields its replies leave out).</summary>
+        public JObject ServerRow(long violationID = TowViolation) =>
+            Device.BackEnd.Rows("violations").Single(v => (long)v["violationID"] == violationID);
 
         /// <summary>The company's (10) files in the cloud replacement under a folder.</summary>
         public string[] CloudFiles(string remoteFolder)

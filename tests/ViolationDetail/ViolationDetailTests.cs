@@ -1,13 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using BririDex.Shared.Core.Database;
-using BririDex.Shared.Core.Database.Outbox;
 using QuameFen.Shared.Core.Models.RalvoBex.Violations;
-using QuameFen.Shared.Core.WebServices.Common;
-using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.SaveDocumentReference;
-using QuameFen.Shared.Core.Models.Session;
-using QuameFen.Tests.WebServices;
 using Xunit;
 using static QuameFen.Tests.ViolationDetail.ViolationDetailHost;
 
@@ -49,8 +43,7 @@ namespace QuameFen.Tests.ViolationDetail
             }
 
             using var second = vd.Boot();
-            Assert.True(await new ViolationModel().SetSelectedViolation(await new ViolationModel().GetViolation(TowViolation)));
-            second.Act("start " + Menu);
+            await OpenFromList(second);
 
             Assert.Contains("ranger_violation_pin_switch Switch [x]", Row(second, 1));
             // Pinning is the device's own: the server's record is as seeded.
@@ -124,6 +117,8 @@ namespace QuameFen.Tests.ViolationDetail
             Assert.Equal(1018, record.towJobStatusID);
             Assert.Equal("DROPPED", record.jobStatus);
             Assert.Equal("D-101", record.towJobAssignedDriverNumber);
+            Assert.Equal(902, (long)vd.ServerRow()["towJobLotID"]);
+            Assert.Equal("T-55", (string)vd.ServerRow()["towJobTicketNumber"]);
         }
 
         [Fact]
@@ -175,18 +170,12 @@ namespace QuameFen.Tests.ViolationDetail
             Assert.True((await OnServer()).documentsAvailableFlag);
 
             var files = vd.CloudFiles("/10/Violations/100002/");
-            Assert.Equal(2, files.Length);
-            Assert.True(files.Length == 2 && files.Any(f => f.Contains("PhotoViolation_")) && files.Any(f => f.Contains("SignatureViolationApproved_")), string.Join(", ", files));
-            long session = await new SessionModel().GetConfigurationValue<long>("SessionID");
-            foreach (var file in files)
-            {
-                // The server holds a reference to each: saving it again is refused as a duplicate.
-                var again = await BackEndFixture.Invoke<SaveDocumentReferenceRequest, SaveDocumentReferenceRequestPayload, SaveDocumentReferenceResponse, SaveDocumentReferenceResponsePayload, SaveDocumentReferenceService>(
-                    new SaveDocumentReferenceRequestPayload { violationID = TowViolation, sessionID = session, location = 1, path = "/10/Violations/100002/" + file });
-                Assert.Equal(31, again.ErrorCode);
-            }
+            Assert.True(files.Length == 2 && files.Any(f => f.StartsWith("PhotoViolation_")) && files.Any(f => f.StartsWith("SignatureViolationApproved_")), string.Join(", ", files));
+            var documents = vd.Device.BackEnd.Rows("documents").Where(d => (long)d["violationID"] == TowViolation)
+                .Select(d => (string)d["path"] + " " + (string)d["description"]).OrderBy(d => d);
+            Assert.Equal(new[] { "/10/Violations/100002/" + files[0] + " Violation photo", "/10/Violations/100002/" + files[1] + " Violation signature" }, documents);
             host.Act("back");
-            Assert.Contains("Uploaded: " + files.Single(f => f.Contains("PhotoViolation_")), Row(host, 0));
+            Assert.Contains("Uploaded: " + files[0], Row(host, 0));
         }
 
         [Fact]
@@ -223,18 +212,14 @@ namespace QuameFen.Tests.ViolationDetail
             Assert.Contains("dialog: \"Hooked with Dropped Fee\" \"This Tow Job will be automatically Quick Cleared because a Dropped Fee has been collected.\"", screen);
             host.Act("dialog Cancel");
 
-            // Dropped takes no fee: its field is hidden, and the fee typed above stays off the message.
+            // Dropped takes no fee: its field is hidden, and the fee typed above is not sent with it.
             host.Act("wait 1");
             Assert.DoesNotContain("frm_tow_status_text_dropped", host.Act("item frm_tow_status_spinner_status 3"));
-            Environment.SetEnvironmentVariable(RangerService.BASE_URL_VARIABLE, "http://127.0.0.1:9/pp/");
-            screen = host.Act("tap frm_tow_status_button_save");
-            Assert.DoesNotContain("dialog:", screen);
-            var queued = (await DatabaseManager.Current.Connection.Table<OutboxMessage>().ToListAsync()).Single(m => m.MessageTypeName.EndsWith("ViolationTowJobStatusUpdateOutboxMessage"));
-            Assert.Contains("\"towJobDroppedFee\":null", queued.MessageJson.Replace(" ", ""));
-            Assert.Contains("\"towJobLotID\":901", queued.MessageJson.Replace(" ", ""));
+            Assert.DoesNotContain("dialog:", host.Act("tap frm_tow_status_button_save"));
 
-            Environment.SetEnvironmentVariable(RangerService.BASE_URL_VARIABLE, vd.Device.Url);
             Assert.Equal(1018, (await OnServer()).towJobStatusID);
+            Assert.Equal(901, (long)vd.ServerRow()["towJobLotID"]);
+            Assert.Null((string)vd.ServerRow()["towJobDroppedFee"]);
         }
     }
 }
