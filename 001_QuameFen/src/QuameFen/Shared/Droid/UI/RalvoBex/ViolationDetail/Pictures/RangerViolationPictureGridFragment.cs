@@ -102,7 +102,8 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Pictures
             List<string> oItems = oUrls.Where(u => IsOfThisKind(u)).ToList();
             Logger.Trace("[RangerViolationPictureGridFragment:PopulateList] oItems.Count=" + oItems.Count.ToString());
 
-            Activity.RunOnUiThread(() =>
+            // The screen may have been left while the list loaded.
+            Activity?.RunOnUiThread(() =>
             {
                 var oListView = View?.FindViewById<ListView>(Resource.Id.ranger_violation_picture_list);
                 if (oListView != null)

@@ -57,7 +57,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Signature
             Logger.Trace("[RangerViolationSignatureFragment:PictureTaken] bSuccess=" + bSuccess.ToString());
 
             Violation oUpdated = await new ViolationModel().GetViolation();
-            Activity.RunOnUiThread(() =>
+            Activity?.RunOnUiThread(() =>
             {
                 SetTextViewValue(Resource.Id.ranger_violation_signature_last_approved, oUpdated?.LastApprovedSignatureDateTime.ToDateTimeOffset().ToDateAndTimeString("Not signed"), false);
             });
