@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using AndroidHost;
-using QuameFen.Shared.Core.Database.RalvoBex.Violations;
 using QuameFen.Shared.Core.Models.Dropbox;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
-using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.WebServices.RalvoBex.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.ViolationService.GetViolationByID;
 using QuameFen.Tests.Start;
@@ -70,12 +68,8 @@ namespace QuameFen.Tests.ViolationDetail
             Assert.Equal("CategoryActivity", StartHost.TopActivity);
         }
 
-        /// <summary>Opens the menu's row after the list's double-tap guard has passed.</summary>
-        public static string Row(HostSession host, int row)
-        {
-            host.Act("wait 1");
-            return host.Act("item viewList " + row);
-        }
+        /// <summary>Opens the menu's row (a second tap on the menu within a second is taken for a double tap: wait first).</summary>
+        public static string Row(HostSession host, int row) => host.Act("item viewList " + row);
 
         /// <summary>Sends what the screens queued (pictures first) and gives the server's record of the violation.</summary>
         public static async Task<ViolationDataObject> OnServer(long violationID = TowViolation)

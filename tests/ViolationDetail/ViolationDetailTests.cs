@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using Xunit;
 using static QuameFen.Tests.ViolationDetail.ViolationDetailHost;
 
@@ -162,6 +161,7 @@ namespace QuameFen.Tests.ViolationDetail
             Row(host, 0);
             Assert.Contains("Waiting to upload: PhotoViolation_1.jpg", host.Act("tap ranger_violation_picture_take_button"));
             host.Act("back");
+            host.Act("wait 1");
             Assert.Contains("ranger_violation_signature_last_approved TextView \"Not signed\"", Row(host, 2));
             var screen = host.Act("tap ranger_violation_picture_take_button");
             Assert.Contains("Waiting to upload: SignatureViolationApproved_1.jpg", screen);
@@ -175,6 +175,7 @@ namespace QuameFen.Tests.ViolationDetail
                 .Select(d => (string)d["path"] + " " + (string)d["description"]).OrderBy(d => d);
             Assert.Equal(new[] { "/10/Violations/100002/" + files[0] + " Violation photo", "/10/Violations/100002/" + files[1] + " Violation signature" }, documents);
             host.Act("back");
+            host.Act("wait 1");
             Assert.Contains("Uploaded: " + files[0], Row(host, 0));
         }
 
