@@ -102,7 +102,8 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Pictures
             List<string> oItems = oUrls.Where(u => IsOfThisKind(u)).ToList();
             Logger.Trace("[RangerViolationPictureGridFragment:PopulateList] oItems.Count=" + oItems.Count.ToString());
 
-            Activity.RunOnUiThread(() =>
+            // The screen may have been left while the list loaded.
+            Activity?.RunOnUiThread(() =>
             {
                 var oListView = View?.FindViewById<ListView>(Resource.Id.ranger_violation_picture_list);
                 if (oListView != null)
@@ -154,9 +155,10 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Pictures
             if (sTaken != null)
             {
                 await PictureTaken(oViolation);
-
-                TinyIoCContainer.Current.Resolve<DropboxBackgroundModel>().TickleUploader();
                 await PopulateList();
+
+                // The uploader takes it from here; the list shows it uploaded when next populated.
+                TinyIoCContainer.Current.Resolve<DropboxBackgroundModel>().TickleUploader();
             }
         }
 
