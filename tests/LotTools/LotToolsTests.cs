@@ -15,8 +15,8 @@ namespace QuameFen.Tests.LotTools
 {
     /// <summary>
     /// J14-J16 and J20 through the host, from the Application's start: a logged-in driver, a lot
-    /// selected through the app's own PatrolModel (as the lot lists do), then the screen by its
-    /// class name.
+    /// selected through the app's own PatrolModel (as the lot lists do), then the screen from the
+    /// lot menu or, where the code has no way in, by its class name.
     /// </summary>
     [Collection("BackEnd")]
     public class LotToolsTests
@@ -29,15 +29,26 @@ namespace QuameFen.Tests.LotTools
             return host;
         }
 
+        /// <summary>The lot menu offers a lot's spaces and violation types once the driver patrols it.</summary>
+        private static async Task<HostSession> LogInOnPatrolledLot(StartHost device, long companyLotID)
+        {
+            var host = await LogInOnLot(device, companyLotID);
+            Assert.True(await new PatrolModel().RequestPatrolAssignment(companyLotID));
+            Assert.True(await SendOutbox());
+            host.Act("start RalvoBex.Legacy.Droid.UI.LotDetail.CategoryActivity");
+            return host;
+        }
+
         private static Task<bool> SendOutbox() => TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().SendPendingMessages();
 
         [Fact]
         public async Task Assigned_spaces_come_from_the_server_on_refresh_and_follow_the_sort_toggle()
         {
             using var device = new StartHost();
-            using var host = await LogInOnLot(device, 2001);
+            using var host = await LogInOnPatrolledLot(device, 2001);
 
-            var screen = host.Act("start AssignedSpacesListActivity");
+            var screen = host.Act("item rangerCategoryListView 1");
+            Assert.Equal("AssignedSpacesListActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_assigned_space_list_data_container ListView (0 rows)", screen);
 
             screen = host.Act("menu ranger_activity_pp_assigned_space_detail_refresh");
@@ -74,14 +85,19 @@ namespace QuameFen.Tests.LotTools
         public async Task The_lots_violation_types_are_listed_with_category_and_blocking()
         {
             using var device = new StartHost();
-            using var host = await LogInOnLot(device, 2001);
+            using var host = await LogInOnPatrolledLot(device, 2001);
 
-            var screen = host.Act("start ViolationTypeListActivity");
+            // The lot's violation types come with its violations, when the violation list is refreshed.
+            host.Act("item rangerCategoryListView 0");
+            host.Act("menu outr_shared_common_list_action_refresh");
+            host.Act("wait 1");
+            host.Act("back");
+            var screen = host.Act("item rangerCategoryListView 5");
 
             Assert.Equal("ViolationTypeListActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_violation_type_list_listview ListView (3 rows)", screen);
-            Assert.Contains("No Permit | Category: Permit | Blocks: No", screen);
-            Assert.Contains("Fire Lane | Category: Safety | Blocks: No", screen);
+            Assert.Contains("[0] No Permit | Category: Permit | Blocks: Yes", screen);
+            Assert.Contains("[2] Expired Tags | Category: Vehicle | Blocks: No", screen);
         }
 
         [Fact]
@@ -154,6 +170,9 @@ namespace QuameFen.Tests.LotTools
             Assert.Contains("PermitStatusTextView TextView \"GUEST PERMIT\"", screen);
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_plate_textview TextView \"GST2002 (VA)\"", screen);
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_validguestpermit_textview TextView \"Yes\"", screen);
+
+            host.Act("tap ralvoBex_lotDetail_browsePlates_result_done_button_button");
+            Assert.Equal("CategoryActivity", StartHost.TopActivity);
         }
 
         [Fact]
@@ -172,6 +191,33 @@ namespace QuameFen.Tests.LotTools
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_validpermit_textview TextView \"No\"", screen);
             Assert.Contains("ralvoBex_lotDetail_browsePlates_result_summary_textview TextView \"No Permit\"", screen);
             Assert.Contains("expired or was cancelled", screen);
+        }
+
+        [Fact]
+        public async Task Add_violation_from_a_space_or_a_browsed_plate_hands_over_to_the_add_screens()
+        {
+            using var device = new StartHost();
+            using var host = await LogInOnLot(device, 2001);
+            var cache = TinyIoCContainer.Current.Resolve<ICacheService>();
+
+            host.Act("start AssignedSpacesListActivity");
+            host.Act("menu ranger_activity_pp_assigned_space_detail_add_violation");
+            Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
+            Assert.Equal("AssignedSpacesListActivity", cache.ViolationAddCache.ReturnActivity?.Name);
+            host.Act("back");
+
+            // Adding from the plate list asks for precise location all the time (the host allows it).
+            host.Act("start BrowsePlatesListActivity");
+            host.Act("menu AddMenuItem");
+            Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
+            Assert.Equal("BrowsePlatesListActivity", cache.ViolationAddCache.ReturnActivity?.Name);
+            host.Act("back");
+
+            host.Act("item ListView_Plates 1");
+            var screen = host.Act("menu ralvobex_lotdetail_browseplates_result_menu_issuecitation");
+            Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
+            Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"RES1001\"", screen);
+            Assert.Equal("CategoryActivity", cache.ViolationAddCache.ReturnActivity?.Name);
         }
 
         private static Task<string> PatrolJob(StartHost device, long patrolJobID) =>
