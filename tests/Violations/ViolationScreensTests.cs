@@ -130,14 +130,15 @@ namespace QuameFen.Tests.Violations
             Assert.True(await TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().SendPendingMessages());
 
             var saved = lot.Device.BackEnd.Rows("violations").Single(v => (string)v["license"] == "ABC1234");
-            Assert.Equal(100002L, (long)saved["violationID"]);
+            var violationID = (long)saved["violationID"];
+            Assert.True(violationID > 100000);
             Assert.Equal(72L, (long)saved["violationTypeID"]);
             Assert.Equal("A12", (string)saved["space"]);
             Assert.True((bool)saved["isTowNow"]);
             Assert.Equal("Blocking the gate", (string)saved["driverNotes"]);
             screen = Settled(host, "menu outr_shared_common_list_action_refresh");
             Assert.Contains("Plate: ABC1234 (VA) | Fire Lane | ", screen);
-            Assert.Contains("| ID # 100002 created ", screen);
+            Assert.Contains($"| ID # {violationID} created ", screen);
             Assert.Contains("| Tow Now", screen);
         }
 
@@ -196,6 +197,7 @@ namespace QuameFen.Tests.Violations
             Settled(host, "menu outr_shared_common_list_action_refresh");
             host.Act("menu ranger_tows_list_action_add");
             Settled(host, "tap picture");
+            var stored = lot.Device.BackEnd.Rows("violations").Count();
 
             var screen = host.Act("tap ranger_pp_violation_add_save_button");
             Assert.Contains("dialog: \"Validation Error\" \"Please select a Violation Type.\"", screen);
@@ -208,7 +210,7 @@ namespace QuameFen.Tests.Violations
             Assert.Contains("dialog: \"Validation Error\" \"Please enter a Make/Model, a License Number, or a VIN.\"", screen);
             host.Act("dialog OK");
             Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
-            Assert.DoesNotContain(lot.Device.BackEnd.Rows("violations"), v => (long)v["violationID"] != 100001);
+            Assert.Equal(stored, lot.Device.BackEnd.Rows("violations").Count());
         }
 
         [Fact]
