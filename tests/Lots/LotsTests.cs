@@ -16,23 +16,8 @@ namespace QuameFen.Tests.Lots
     /// location and assignment; then the paths with no position yet and a refused request.
     /// </summary>
     [Collection("BackEnd")]
-    public class LotsTests : IClassFixture<LotsTests.AutoAssignmentsDone>
+    public class LotsTests
     {
-        /// <summary>
-        /// Each log in asks for an auto-assignment 10 s later, in the background of whatever runs
-        /// then: the class ends once those of its own log ins are done, so none lands in the next class.
-        /// </summary>
-        public sealed class AutoAssignmentsDone : System.IDisposable
-        {
-            public static System.DateTime LastLogIn { get; set; } = System.DateTime.MinValue;
-
-            public void Dispose()
-            {
-                var wait = LastLogIn.AddSeconds(11) - System.DateTime.UtcNow;
-                if (wait > System.TimeSpan.Zero) System.Threading.Thread.Sleep(wait);
-            }
-        }
-
         // Seeded lots: 2001 Bayview North Lot and 2002 Bayview Garage (Norfolk, about 85 m apart),
         // 2003 Market Square Lot A (Virginia Beach, about 27 km east).
         private const string AT_BAYVIEW_NORTH = "location 36.8508 -76.2859";
@@ -61,7 +46,6 @@ namespace QuameFen.Tests.Lots
         {
             var host = device.Boot();
             StartHost.LogIn(host, "driver1", "patrol123");
-            AutoAssignmentsDone.LastLogIn = System.DateTime.UtcNow;
             // The foreground service, which hands fixes to the app, has started by now.
             if (sLocation != null) host.Act(sLocation);
             return host;
