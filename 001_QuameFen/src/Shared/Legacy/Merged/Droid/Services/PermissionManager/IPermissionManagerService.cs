@@ -11,5 +11,6 @@ namespace Shared.Legacy.Merged.Droid.Services.PermissionManager
         /// The optional tuple carries a rationale pair; default leaves both strings null.
         /// </summary>
         Task<PermissionStatus> CheckAndRequestPermission<TPermission>((string, string) rationale = default) where TPermission : Permissions.BasePermission, new();
+        Task<PermissionLocationAccuracyStatus> CheckPermissionLocationAccuracy();
     }
 }
