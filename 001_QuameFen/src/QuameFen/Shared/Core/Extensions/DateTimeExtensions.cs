@@ -32,7 +32,10 @@ namespace QuameFen.Shared.Core.Extensions
             return dateTime.ToString("g");
         }
 
-        public static string ToDateAndTimeString(this DateTime? dateTime, string defaultValue = "")
+        /// <summary>
+        /// A null time gives defaultValue, null unless given (callers add their own "Not available").
+        /// </summary>
+        public static string ToDateAndTimeString(this DateTime? dateTime, string defaultValue = null)
         {
             if (dateTime == null) { return defaultValue; }
             return ToDateAndTimeString(dateTime.Value);
