@@ -43,7 +43,7 @@ namespace QuameFen.Stubs.Server
         public BackEnd(string sDataJson)
         {
             data = JObject.Parse(sDataJson, new JsonLoadSettings());
-            foreach (var name in new[] { "users", "companies", "properties", "lots", "permits", "assignedSpaces", "violationTypes", "violations", "patrols", "messages", "documents", "supplementalData" })
+            foreach (var name in new[] { "users", "companies", "properties", "lots", "permits", "assignedSpaces", "violationTypes", "violations", "patrols", "documents", "supplementalData" })
             {
                 if (data[name] == null) data[name] = new JArray();
             }
@@ -77,7 +77,6 @@ namespace QuameFen.Stubs.Server
                 ["patrolJobService/requestAssignment"] = RequestAssignment,
                 ["patrolJobService/requestCancellation"] = RequestCancellation,
                 ["patrolJobService/saveStatus"] = SavePatrolStatus,
-                ["commsService/transferNotificationToDevice"] = TransferNotification,
             };
         }
 
@@ -499,29 +498,6 @@ namespace QuameFen.Stubs.Server
             patrol["Status"] = sStatus;
             patrol["StatusTime"] = Date(req, "statusTime") ?? DateTime.UtcNow;
             return Ok(new JObject { ["PatrolJobs"] = new JArray(PatrolReply(patrol)) });
-        }
-
-        #endregion
-
-        #region commsService
-
-        private JObject TransferNotification(JObject req)
-        {
-            var message = Rows("messages").FirstOrDefault(m => (long)m["MessageID"] == Long(req, "ID"));
-            if (message == null) return Error(ERROR_NOT_FOUND, "Notification not found.");
-            message["Transferred"] = true;
-            var session = sessions.Values.LastOrDefault(s => string.Equals((string)s["Username"], (string)message["To"], StringComparison.OrdinalIgnoreCase));
-            var reply = (JObject)message.DeepClone();
-            reply.Remove("Transferred");
-            reply["SessionID"] = (long?)session?["SessionID"] ?? 0;
-            reply["Time"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
-            long lPending = Rows("messages").Count(m => (string)m["To"] == (string)message["To"] && !Bool(m, "Transferred"));
-            return Ok(new JObject
-            {
-                ["Context"] = new JObject { ["SessionID"] = session?["SessionID"]?.ToString() ?? "" },
-                ["Count"] = lPending,
-                ["Message"] = reply,
-            });
         }
 
         #endregion

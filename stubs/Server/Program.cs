@@ -1,4 +1,4 @@
-// Stand-in for the Ranger back end and the OpenALPR plate-recognition API (DESIGN section 7).
+// Stand-in for the Ranger back end and the OpenALPR plate-recognition API (README, "Back-end replacement (stubs/Server)").
 using System;
 using System.IO;
 using System.Linq;

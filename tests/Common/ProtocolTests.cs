@@ -43,41 +43,6 @@ namespace QuameFen.Tests.Common
             Assert.Null(oRead.Vehicle);
         }
 
-        [Fact]
-        public void ContextV2_ReadsOnlyItsOwnCasing()
-        {
-            var oV2 = (ContextV2)new XmlSerializer(typeof(ContextV2)).Deserialize(new StringReader("<context><threadId>J2</threadId><sessionID>S2</sessionID></context>"));
-
-            Assert.Equal("J2", oV2.JobID);
-            Assert.Null(oV2.SessionID);
-        }
-
-        [Fact]
-        public void Gps_XmlRoundTrip_KeepsTheRawTime_AndTimeAsStringIsNotWritten()
-        {
-            var oGps = new Gps { SessionID = "S1", Latitude = "40.7128", Longitude = "-74.0060", Time = "2024-01-31T08:15:00.250", Sats = "7" };
-
-            var oRead = XmlRoundTrip(oGps, out string sXml);
-
-            Assert.Equal("2024-01-31T08:15:00.250", oRead.Time);
-            Assert.Equal("2024-01-31T08:15:00", oRead.TimeAsString);
-            Assert.Equal("-74.0060", oRead.Longitude);
-            Assert.Equal("7", oRead.Sats);
-            Assert.Single(System.Text.RegularExpressions.Regex.Matches(sXml, "<time>"));
-        }
-
-        [Fact]
-        public void JobInfoResponse_JsonRoundTrip_OfItsTextForm()
-        {
-            var oResponse = new MobileJobInfoResponse { Context = new Context { JobID = "J1", SessionID = "S1" } };
-
-            var oRead = JsonConvert.DeserializeObject<MobileJobInfoResponse>(oResponse.ToString());
-
-            Assert.Equal("J1", oRead.Context.JobID);
-            Assert.Equal("S1", oRead.Context.SessionID);
-            Assert.Null(oRead.Payment);
-        }
-
         public class StatusHolder
         {
             public JobStatusEnum Status { get; set; }

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using BririDex.Shared.Core.Database;
-using BririDex.Shared.Core.Database.Outbox;
 using QuameFen.Shared.Core.Database;
 using QuameFen.Shared.Core.Database.Common.AppAlerts;
 using QuameFen.Shared.Core.Database.Common.AppEvents;
@@ -37,25 +34,6 @@ namespace QuameFen.Tests.Database
             Assert.Equal(42L, await dm.Get<long>("PPViolationID"));
             Assert.Equal("GA", await dm.Get<string>("PPOfflineID"));
             Assert.Equal(2, await dm.Get<int>("PPViolationListSortOrder"));
-        }
-
-        [Fact]
-        public async Task The_database_file_lives_in_the_files_folder_under_its_name()
-        {
-            string sHome = Path.Combine(Path.GetTempPath(), "qf-home-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("ANDROID_HOST_HOME", sHome);
-            try
-            {
-                var manager = new DatabaseManager("RalvoBex");
-                await new ConfigurationDataModel().Set("SessionID", 5L);
-                await manager.Connection.CloseAsync();
-                Assert.True(File.Exists(Path.Combine(sHome, "RalvoBex.db3")));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ANDROID_HOST_HOME", null);
-                Directory.Delete(sHome, true);
-            }
         }
 
         [Fact]
@@ -152,20 +130,6 @@ namespace QuameFen.Tests.Database
 
             Assert.Equal(new[] { "Audi", "Ford" }, await dm.QueryMakes());
             Assert.Equal(new[] { "F-150", "Focus" }, await dm.QueryModels("Ford"));
-        }
-
-        [Fact]
-        public async Task Outbox_messages_share_the_database_and_read_back_in_priority_order()
-        {
-            using var db = new TempDatabase();
-            var conn = DatabaseManager.Current.Connection;
-            await conn.CreateTableAsync<OutboxMessage>();
-            await conn.InsertAsync(new OutboxMessage { MessageTypeName = "Low", MessageJson = "{}", ContextJson = "{\"ViolationID\":5}", Priority = OutboxMessagePriority.Low, CreatedDate = DateTime.Now });
-            await conn.InsertAsync(new OutboxMessage { MessageTypeName = "High", MessageJson = "{}", ContextJson = "{}", Priority = OutboxMessagePriority.High, CreatedDate = DateTime.Now });
-
-            var pending = await conn.Table<OutboxMessage>().OrderBy(m => m.Priority).ThenBy(m => m.CreatedDate).ToListAsync();
-            Assert.Equal(new[] { "High", "Low" }, pending.Select(m => m.MessageTypeName));
-            Assert.Equal("{\"ViolationID\":5}", pending[1].ContextJson);
         }
     }
 }

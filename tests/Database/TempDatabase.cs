@@ -14,7 +14,7 @@ namespace QuameFen.Tests.Database
     }
 
     /// <summary>
-    /// The app's database in a folder of its own, removed afterwards.
+    /// The app's database on a device of its own, removed afterwards.
     /// </summary>
     public sealed class TempDatabase : IDisposable
     {
@@ -24,7 +24,9 @@ namespace QuameFen.Tests.Database
 
         public TempDatabase()
         {
-            Manager = new DatabaseManager(Path.Combine(m_sFolder, "RalvoBex"));
+            Android.Runtime.HostDevice.Boot(m_sFolder, null);
+            Android.Runtime.HostDevice.UseDefaultApplication();
+            Manager = new DatabaseManager("RalvoBex");
         }
 
         public void Dispose()

@@ -40,8 +40,9 @@ namespace QuameFen.Tests.Models
 
         public ModelsDatabase()
         {
-            Directory.CreateDirectory(folder);
-            TinyIoCContainer.Current.Register(new DatabaseManager(Path.Combine(folder, "RalvoBex")));
+            Android.Runtime.HostDevice.Boot(folder, null);
+            Android.Runtime.HostDevice.UseDefaultApplication();
+            TinyIoCContainer.Current.Register(new DatabaseManager("RalvoBex"));
             server = QuameFen.Stubs.Server.Program.Start("http://127.0.0.1:0", Path.Combine(AppContext.BaseDirectory, "data.json"));
             Environment.SetEnvironmentVariable(RangerService.BASE_URL_VARIABLE, server.Urls.First().TrimEnd('/') + "/pp/");
         }

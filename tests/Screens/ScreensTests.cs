@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using QuameFen.Shared.Core.Communication.SignalR.Messages;
 using QuameFen.Shared.Core.Models.Outbox;
-using QuameFen.Shared.Core.Models.Push;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols;
 using QuameFen.Tests.Start;
 using TinyIoC;
@@ -19,11 +17,12 @@ namespace QuameFen.Tests.Screens
     [Collection("BackEnd")]
     public class ScreensTests
     {
-        // The seeded dispatch message (High priority) that commsService hands over.
-        private const long DISPATCH_MESSAGE_ID = 801;
-
-        private static Task<bool> PushDispatchMessage() =>
-            TinyIoCContainer.Current.Resolve<PushBackgroundModel>().Receive(SignalRMessageType.RalvoBexSpotterNotification, DISPATCH_MESSAGE_ID);
+        // A request for a lot the server does not know: refused, and the driver is told (High priority, logged).
+        private static async Task RefusedRequest()
+        {
+            Assert.True(await new PatrolModel().RequestPatrolAssignment(999999));
+            Assert.True(await TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().SendPendingMessages());
+        }
 
         [Fact]
         public async Task A_raised_alert_threshold_set_in_settings_silences_a_high_alert_but_it_is_still_recorded()
@@ -41,41 +40,40 @@ namespace QuameFen.Tests.Screens
             Assert.Contains("= \"Highest only\" (Highest only)", screen);
             host.Act("back");
 
-            Assert.True(await PushDispatchMessage());
+            await RefusedRequest();
             screen = host.Act("wait 1");
-            Assert.DoesNotContain("MESSAGE FROM DISPATCH", screen);
+            Assert.DoesNotContain("TRANSACTION REJECTED", screen);
 
             host.Act("item list 3");
             screen = host.Act("wait 1");
-            Assert.Contains("] Message from Dispatch | ", screen);
+            Assert.Single(RefusedRows(screen));
         }
 
         [Fact]
-        public async Task A_message_from_dispatch_is_shown_in_recent_alerts_and_refresh_adds_the_next_one()
+        public async Task A_refused_transaction_is_shown_in_recent_alerts_and_refresh_adds_the_next_one()
         {
             using var device = new StartHost();
             using var host = device.Boot();
             StartHost.LogIn(host, "driver1", "patrol123");
             host.Act("wait 1");
 
-            Assert.True(await PushDispatchMessage());
+            await RefusedRequest();
             var screen = host.Act("wait 1");
-            Assert.Contains("toast: MESSAGE FROM DISPATCH", screen);
+            Assert.Contains("toast: TRANSACTION REJECTED", screen);
 
             host.Act("item list 3");
             screen = host.Act("wait 1");
             Assert.Equal("RangerAppAlertsActivity", StartHost.TopActivity);
-            // Other alerts the app records meanwhile (e.g. a rejected auto-assignment) are listed too.
-            Assert.Single(DispatchRows(screen));
-            Assert.Contains("] Message from Dispatch | Tow requested at Bayview North Lot, fire lane. | ID #", screen);
+            Assert.Single(RefusedRows(screen));
 
-            Assert.True(await PushDispatchMessage());
+            await RefusedRequest();
             host.Act("menu action_refresh");
             screen = host.Act("wait 1");
-            Assert.Equal(2, DispatchRows(screen).Count);
+            Assert.Equal(2, RefusedRows(screen).Count);
         }
 
-        private static MatchCollection DispatchRows(string screen) => Regex.Matches(screen, @"\] Message from Dispatch \| .* \| ID #\d+ created ");
+        // Other alerts the app records meanwhile (e.g. a rejected auto-assignment) are listed too.
+        private static MatchCollection RefusedRows(string screen) => Regex.Matches(screen, @"Reason: Lot not found\. \| ID #\d+ created ");
 
         [Fact]
         public async Task A_sent_outbox_message_is_listed_in_the_app_event_log()

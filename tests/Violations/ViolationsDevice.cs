@@ -71,15 +71,6 @@ namespace QuameFen.Tests.Violations
             return path;
         }
 
-        /// <summary>
-        /// The files of the company's (10) Dropbox account, which the login hands the device.
-        /// </summary>
-        public string[] DropboxFiles(string remoteFolder)
-        {
-            string local = Path.Combine(folder, "dropbox", "harbor-refresh-token") + remoteFolder.Replace('/', Path.DirectorySeparatorChar);
-            return Directory.Exists(local) ? Directory.GetFiles(local).Select(Path.GetFileName).ToArray() : new string[0];
-        }
-
         public static async Task<Violation> Stored(string license)
         {
             var violations = await TinyIoCContainer.Current.Resolve<ViolationDataModel>().QueryViolationsByLot(2001);

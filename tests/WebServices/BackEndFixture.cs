@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
-using BririDex.Shared.Core.Geolocation;
 using QuameFen.Shared.Core.Models.Common;
 using QuameFen.Shared.Core.WebServices.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.SecurityService.Validate;
@@ -46,32 +45,13 @@ namespace QuameFen.Tests.WebServices
                 payload, new ExecuteResult<TPayload>(), async (oPayload, oResult) => { oResult.Success = true; });
         }
 
-        public static async Task<long> Login(string username = "driver1", string password = "patrol123")
+        public static async Task<long> Login()
         {
             var result = await Invoke<ValidateRequest, ValidateRequestPayload, ValidateResponse, ValidateResponsePayload, ValidateService>(
-                new ValidateRequestPayload { username = username, password = password, clientType = 2 });
+                new ValidateRequestPayload { username = "driver1", password = "patrol123", clientType = 2 });
             Assert.True(result.Success, result.ErrorMessage);
             return result.Result.Context.SessionID;
         }
-    }
-
-    /// <summary>
-    /// A fix the tests hand to GPSDataObject.
-    /// </summary>
-    public sealed class FixedPosition : IGeolocationPosition
-    {
-        public FixedPosition(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
-        public double Accuracy => 5;
-        public double Altitude => 0;
-        public double AltitudeAccuracy => 0;
-        public double Heading => 0;
-        public double Latitude { get; }
-        public double Longitude { get; }
-        public double Speed => 0;
-        public DateTimeOffset Timestamp => DateTimeOffset.UtcNow;
-        public bool IsValid => true;
-        public double? DistanceInMeters(IGeolocationPosition position) => null;
-        public double? DistanceInMiles(IGeolocationPosition position) => null;
     }
 
     [CollectionDefinition("BackEnd")]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Android.App;
 using SQLite;
 
 namespace BririDex.Shared.Core.Database
@@ -15,34 +16,14 @@ namespace BririDex.Shared.Core.Database
     {
         public static DatabaseManager Current { get; private set; }
 
-        /// <summary>
-        /// The app's files folder: the device folder named by ANDROID_HOST_HOME (default ./device)
-        /// where the host plays Android's part, otherwise the folder Android gives the app as
-        /// Personal.
-        /// </summary>
-        public static string FilesFolder
-        {
-            get
-            {
-                string sHostHome = System.Environment.GetEnvironmentVariable("ANDROID_HOST_HOME");
-                if (String.IsNullOrEmpty(sHostHome) && OperatingSystem.IsAndroid())
-                {
-                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                }
-                return Path.GetFullPath(String.IsNullOrEmpty(sHostHome) ? "device" : sHostHome);
-            }
-        }
-
         public string DatabasePath { get; private set; }
 
         /// <summary>
-        /// Opens (and creates if need be) the database file. A name that is a full path is used as
-        /// it is, without the files folder.
+        /// Opens (and creates if need be) the database file.
         /// </summary>
         public DatabaseManager(string sDatabaseName)
         {
-            DatabasePath = Path.Combine(FilesFolder, sDatabaseName + ".db3");
-            Directory.CreateDirectory(Path.GetDirectoryName(DatabasePath));
+            DatabasePath = Path.Combine(Application.Context.FilesDir.AbsolutePath, sDatabaseName + ".db3");
 
             Connection = new SQLiteAsyncConnection(DatabasePath);
 

@@ -48,32 +48,13 @@ namespace QuameFen.Shared.Core.Models.Geolocation
             }
         }
 
-        /// <summary>
-        /// Whether new positions are taken; the platform side reads it to start or stop its updates.
-        /// </summary>
-        public bool IsListening
-        {
-            get
-            {
-                lock (m_oLock)
-                {
-                    return m_bListening;
-                }
-            }
-        }
-
-        /// <summary>
-        /// How long the platform side should wait for a position before it gives up on one request.
-        /// </summary>
-        public int TimeoutInSeconds { get; private set; } = DEFAULT_TIMEOUT_IN_SECONDS;
-
         public bool StartListening()
         {
             return StartListening(DEFAULT_TIMEOUT_IN_SECONDS);
         }
 
         /// <summary>
-        /// False when it was listening already (the time limit is taken all the same).
+        /// False when it was listening already.
         /// </summary>
         public bool StartListening(int iTimeoutInSeconds)
         {
@@ -81,7 +62,6 @@ namespace QuameFen.Shared.Core.Models.Geolocation
 
             lock (m_oLock)
             {
-                TimeoutInSeconds = iTimeoutInSeconds;
                 bStarted = !m_bListening;
                 m_bListening = true;
             }

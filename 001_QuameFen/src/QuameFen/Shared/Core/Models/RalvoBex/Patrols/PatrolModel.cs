@@ -312,22 +312,6 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
             return bSuccess;
         }
 
-        /// <summary>
-        /// Queues a fetch of a patrol the host has assigned to this driver (push notice).
-        /// </summary>
-        public bool EnqueuePatrolAssigned(long lPatrolJobID)
-        {
-            return AddToOutbox(new PatrolAssignedOutboxMessage { ID = lPatrolJobID }, new PatrolOutboxContext { PatrolJobID = lPatrolJobID });
-        }
-
-        /// <summary>
-        /// Queues a fetch of an assigned patrol the host has changed (push notice).
-        /// </summary>
-        public bool EnqueuePatrolUpdated(long lPatrolJobID)
-        {
-            return AddToOutbox(new PatrolUpdatedOutboxMessage { ID = lPatrolJobID }, new PatrolOutboxContext { PatrolJobID = lPatrolJobID });
-        }
-
         protected bool AddToOutbox(object oRequestPayload, PatrolOutboxContext oOutboxContext)
         {
             bool bSuccess = false;
