@@ -197,6 +197,25 @@ namespace QuameFen.Tests.Background
         }
 
         [Fact]
+        public async Task An_alert_under_the_priority_threshold_with_no_screen_open_is_recorded_but_not_posted()
+        {
+            using var device = new StartHost();
+            using var host = LogIn(device);
+            host.Act("item list 2");
+            host.Act("item pref_alert_priority_threshold 5");
+            host.Act("back");
+            host.Act("back");
+            Assert.Contains("(no activity)", host.Act("back"));
+
+            // "Violation not Created" is of Normal priority, under "Highest only".
+            await SaveViolation("RES1001");
+            var alerts = await Until(() => TinyIoCContainer.Current.Resolve<AppAlertDataModel>().QueryAppAlerts(), a => a.Any(x => x.Title == "Violation not Created"));
+
+            Assert.Contains(alerts, a => a.Title == "Violation not Created");
+            Assert.DoesNotContain("[alerts]", host.Act("show"));
+        }
+
+        [Fact]
         public void The_wake_lock_is_held_while_logged_in_and_released_at_logout()
         {
             using var device = new StartHost();

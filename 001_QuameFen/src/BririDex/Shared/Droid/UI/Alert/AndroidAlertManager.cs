@@ -205,6 +205,7 @@ namespace BririDex.Shared.Droid.UI.Alert
             if (!AlertPriorityMeetsUserThreshold(ePriority))
             {
                 Logger.Trace("[AndroidAlertManager:NotifyWithoutScreen] ALERT SKIPPED. Below notification threshold in Settings.");
+                _ = RecordAlert(sTitle, sMessage);
                 return true;
             }
 
