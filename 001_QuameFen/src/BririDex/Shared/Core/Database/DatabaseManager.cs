@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using SQLite;
 
 namespace BririDex.Shared.Core.Database
@@ -47,6 +48,7 @@ namespace BririDex.Shared.Core.Database
             Connection = new SQLiteAsyncConnection(DatabasePath);
 
             Current = this;
+            s_oOpened.TrySetResult();
         }
 
         public SQLiteAsyncConnection Connection { get; private set; }
@@ -58,5 +60,12 @@ namespace BririDex.Shared.Core.Database
         internal HashSet<Type> InitializedDataModels { get; } = new HashSet<Type>();
 
         internal SemaphoreSlim InitializeLock { get; } = new SemaphoreSlim(1, 1);
+
+        private static readonly TaskCompletionSource s_oOpened = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        /// <summary>
+        /// Completes once the start has opened the database (the first manager is made).
+        /// </summary>
+        public static Task Opened => s_oOpened.Task;
     }
 }

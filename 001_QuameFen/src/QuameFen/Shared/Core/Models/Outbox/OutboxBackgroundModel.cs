@@ -164,6 +164,8 @@ namespace QuameFen.Shared.Core.Models.Outbox
         private async Task SendLoop()
         {
             Logger.Trace("[OutboxBackgroundModel:SendLoop] Started");
+            // The start makes this model before it opens the database.
+            await DatabaseManager.Opened;
 
             while (true)
             {
