@@ -89,7 +89,8 @@ namespace AndroidHost
         public string Screen() => HostScreen.Render();
 
         /// <summary>Does one action (show, tap ID, type ID TEXT, item ID N, check ID on|off, menu ID, dialog BUTTON, back,
-        /// start ACTIVITYCLASS, location LAT LON, wait SECONDS, quit) and returns the screen after it.</summary>
+        /// start ACTIVITYCLASS, location LAT LON, wait SECONDS, quit) and returns the screen after it. tap and check also
+        /// take "LIST N ID", the view ID in row N of the list LIST.</summary>
         public string Act(string line)
         {
             line = (line ?? "").Trim();
@@ -103,7 +104,7 @@ namespace AndroidHost
                 switch (verb)
                 {
                     case "show": break;
-                    case "tap": HostInput.Tap(Need(rest, "tap ID")); break;
+                    case "tap": HostInput.Tap(Need(rest, "tap ID, tap LIST N ID")); break;
                     case "type":
                         var t = rest.Split(' ', 2);
                         HostInput.Type(Need(t[0], "type ID TEXT"), t.Length > 1 ? t[1] : "");
@@ -115,8 +116,8 @@ namespace AndroidHost
                         break;
                     case "check":
                         var c = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                        if (c.Length != 2 || (c[1] != "on" && c[1] != "off")) throw new ArgumentException("usage: check ID on|off");
-                        HostInput.Check(c[0], c[1] == "on");
+                        if ((c.Length != 2 && c.Length != 4) || (c[^1] != "on" && c[^1] != "off")) throw new ArgumentException("usage: check ID on|off, check LIST N ID on|off");
+                        HostInput.Check(string.Join(" ", c[..^1]), c[^1] == "on");
                         break;
                     case "menu": HostInput.Menu(Need(rest, "menu ID")); break;
                     case "dialog": HostInput.Dialog(Need(rest, "dialog BUTTON")); break;

@@ -159,6 +159,24 @@ namespace QuameFen.Tests.Lots
         }
 
         [Fact]
+        public async Task A_lot_unticked_in_its_row_on_Assign_Nearby_Lots_is_not_requested()
+        {
+            using var device = new StartHost();
+            using var host = LogInAt(device, WEST_OF_BAYVIEW);
+            host.Act("item list 0");
+            host.Act("menu actionAssignNearbyLots");
+
+            Assert.Contains("[1] [ ]  | Bayview Garage", host.Act("check list 1 switch_selected off"));
+            Assert.Contains("\"1 lot will be assigned.", host.Act("tap button_toggle_select"));
+            host.Act("dialog OK");
+
+            Assert.True(await Outbox.SendPendingMessages());
+            Assert.Equal("driver1", (string)Patrol(device, 2001)["AssignedUsername"]);
+            // No job was made for lot 2002.
+            Assert.Equal(2, device.BackEnd.Rows("patrols").Count());
+        }
+
+        [Fact]
         public async Task Without_a_position_distances_are_unknown_and_no_lot_is_nearby_to_assign()
         {
             using var device = new StartHost();

@@ -303,11 +303,13 @@ namespace Android.Runtime
             return pa.FindPreference(key) ?? throw new InvalidOperationException("no view or preference " + key + " on the screen");
         }
 
+        /// <summary>The view named ID, or "LIST N ID": the view ID in the view the adapter made for row N of the list LIST.</summary>
         static View Find(string name)
         {
-            int id = ResourceTable.GetId("id", name);
-            if (id == 0 && int.TryParse(name, out var n)) id = n;
-            if (id == 0) throw new KeyNotFoundException("no id named " + name);
+            var path = name.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (path.Length == 3 && int.TryParse(path[1], out var row))
+                return Row(path[0], row).FindViewById(IdOf(path[2])) ?? throw new KeyNotFoundException("no view " + path[2] + " in row " + row + " of " + path[0]);
+            int id = IdOf(name);
             foreach (var d in HostDevice.Dialogs.Reverse())
             {
                 var inDialog = d.ContentView?.FindViewById(id);
@@ -318,5 +320,19 @@ namespace Android.Runtime
             if (!v.IsShown) throw new InvalidOperationException(name + " is not shown");
             return v;
         }
+
+        static int IdOf(string name)
+        {
+            int id = ResourceTable.GetId("id", name);
+            if (id == 0 && int.TryParse(name, out var n)) id = n;
+            return id != 0 ? id : throw new KeyNotFoundException("no id named " + name);
+        }
+
+        static View Row(string list, int n) => Find(list) switch
+        {
+            AdapterView av when n >= 0 && n < av.Count => av.RowView(n),
+            AndroidX.RecyclerView.Widget.RecyclerView rv when n >= 0 && n < (rv.GetAdapter()?.ItemCount ?? 0) => rv.RowView(n),
+            _ => throw new ArgumentOutOfRangeException(nameof(n), list + " has no row " + n)
+        };
     }
 }
