@@ -57,6 +57,33 @@ namespace QuameFen.Tests.Screens
         }
 
         [Fact]
+        public async Task Removing_a_picture_before_the_read_one_moves_its_index_down()
+        {
+            using var device = new StartHost();
+            using var recognition = new RecognitionAt(device);
+            using var host = device.Boot();
+            StartHost.LogIn(host, "driver1", "patrol123");
+            recognition.PutPictureInFrontOfTheCamera();
+            host.Act("wait 1");
+            host.Act("item list 6");
+            host.Act("tap picture");
+            host.Act("wait 1");
+            host.Act("tap picture");
+            host.Act("item pictures_view 1");
+            host.Act("menu lpr_image_process_lpr");
+            host.Act("wait 1");
+            host.Act("item pictures_view 0");
+            host.Act("menu lpr_image_remove");
+
+            host.Act("tap btnNext");
+            host.Act("tap btnDone");
+
+            Assert.True(await Outbox.SendPendingMessages());
+            var stored = Assert.Single(device.BackEnd.Rows("supplementalData"));
+            Assert.Equal((0, 1), ((int)stored["lprImageIndex"], (int)stored["imageCount"]));
+        }
+
+        [Fact]
         public async Task A_missing_plate_or_state_is_refused_with_the_apps_message_and_nothing_is_queued()
         {
             using var device = new StartHost();

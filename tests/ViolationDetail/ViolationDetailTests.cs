@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using Xunit;
 using static QuameFen.Tests.ViolationDetail.ViolationDetailHost;
 
@@ -59,6 +60,9 @@ namespace QuameFen.Tests.ViolationDetail
             host.Act("tap ranger_pp_violation_summary_edit");
             host.Act("type ranger_edit_vehicle_summary_year_entry_edittext 2019");
             host.Act("type ranger_edit_vehicle_summary_vin_entry_edittext 4T1BF1FK5JU000001");
+            // No make, then the violation's own (Toyota) again: its model comes back with it.
+            host.Act("item ranger_edit_vehicle_summary_make_entry_spinner 0");
+            host.Act("item ranger_edit_vehicle_summary_make_entry_spinner 18");
 
             var screen = host.Act("tap ranger_edit_vehicle_summary_field_save_button");
 
@@ -221,6 +225,8 @@ namespace QuameFen.Tests.ViolationDetail
             Assert.Equal(1018, (await OnServer()).towJobStatusID);
             Assert.Equal(901, (long)vd.ServerRow()["towJobLotID"]);
             Assert.Null((string)vd.ServerRow()["towJobDroppedFee"]);
+            // The device keeps what was sent.
+            Assert.Null((await new ViolationModel().GetViolation()).TowJobDroppedFee);
         }
     }
 }

@@ -105,8 +105,8 @@ namespace QuameFen.Tests.Violations
         public async Task A_plate_photo_is_read_the_form_saved_and_the_violation_reaches_the_server()
         {
             using var lot = new LotDevice();
+            // A new device: choosing the lot brought its violation types, no refresh needed.
             using var host = lot.OpenLotMenuRow(VIOLATIONS);
-            Settled(host, "menu outr_shared_common_list_action_refresh");
 
             var screen = host.Act("menu ranger_tows_list_action_add");
             Assert.Equal("ViolationLprAddActivity", StartHost.TopActivity);
@@ -118,6 +118,9 @@ namespace QuameFen.Tests.Violations
             Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"ABC1234\"", screen);
             Assert.Contains("ranger_pp_violation_add_state_spinner Spinner = \"VA\"", screen);
             Assert.Contains("(0 of 4:  <Violation Type>  | No Permit | Fire Lane | Expired Tags)", screen);
+            Assert.Contains("ranger_pp_violation_add_make_spinner Spinner = \" <Make> \" (0 of 20:  <Make>  | BMW | Chevrolet |", screen);
+            host.Act("item ranger_pp_violation_add_make_spinner 5");
+            Assert.Contains("(3 of 7:  <Model>  | Escape | Explorer | F-150 |", host.Act("item ranger_pp_violation_add_model_spinner 3"));
 
             host.Act("item ranger_pp_violation_add_type_spinner 2");
             host.Act("type ranger_pp_violation_add_space_edittext A12");
@@ -136,6 +139,7 @@ namespace QuameFen.Tests.Violations
             Assert.Equal("A12", (string)saved["space"]);
             Assert.True((bool)saved["isTowNow"]);
             Assert.Equal("Blocking the gate", (string)saved["driverNotes"]);
+            Assert.Equal(("Ford", "F-150"), ((string)saved["vehicleMake"], (string)saved["vehicleModel"]));
             screen = Settled(host, "menu outr_shared_common_list_action_refresh");
             Assert.Contains("Plate: ABC1234 (VA) | Fire Lane | ", screen);
             Assert.Contains($"| ID # {violationID} created ", screen);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -125,6 +126,18 @@ public class RalvoBexApplication : RangerApplication, Application.IActivityLifec
         TinyIoCContainer.Current.Register<AppEventDataModel>().AsSingleton();
         TinyIoCContainer.Current.Register<AppAlertDataModel>().AsSingleton();
         TinyIoCContainer.Current.Register<AssignedSpaceDataModel>().AsSingleton();
+
+        // The vehicle makes and models ship with the app (values/vehicle_makes_models.xml, "Make|Model" each)
+        // and fill their table when it is empty, off the UI thread.
+        Task.Run(async () =>
+        {
+            var oVehicleMakeModelDataModel = TinyIoCContainer.Current.Resolve<VehicleMakeModelDataModel>();
+            if ((await oVehicleMakeModelDataModel.QueryMakes()).Count == 0)
+            {
+                var oItems = Resources.GetStringArray(Resource.Array.vehicle_makes_models).ToList();
+                await oVehicleMakeModelDataModel.Populate(oItems, s => new VehicleMakeModel { Make = s.Split('|')[0], Model = s.Split('|')[1] });
+            }
+        });
 
         // Services
         TinyIoCContainer.Current.Register<ICacheService, CacheService>();

@@ -32,6 +32,12 @@ namespace QuameFen.Shared.Droid.UI.Common
         /// </summary>
         protected String DetailMake { get; set; }
 
+        /// <summary>
+        /// The make and model given to Populate: choosing that make again chooses that model again.
+        /// </summary>
+        protected String GivenMake { get; set; }
+        protected String GivenModel { get; set; }
+
         public RangerVehicleMakeModelListManager(AndroidX.Fragment.App.FragmentActivity oActivity, Spinner oMasterSpinner, Spinner oDetailSpinner)
         {
             Logger.Trace("[RangerVehicleMakeModelListManager:RangerVehicleMakeModelListManager]");
@@ -54,6 +60,8 @@ namespace QuameFen.Shared.Droid.UI.Common
                 return false;
             }
 
+            this.GivenMake = sMake;
+            this.GivenModel = sModel;
             List<String> oMakes = await TinyIoCContainer.Current.Resolve<VehicleMakeModelDataModel>().QueryMakes();
             this.MasterData = WithBlankAndMatch(oMakes, sMake);
 
@@ -135,10 +143,10 @@ namespace QuameFen.Shared.Droid.UI.Common
             String sMake = GetMasterSelected();
             Logger.Trace("[RangerVehicleMakeModelListManager:MasterSpinner_ItemSelected] sMake=" + sMake);
 
-            // Another make brings its own models, none chosen.
+            // Another make brings its own models, none chosen but the given model of the given make.
             if (sMake != this.DetailMake)
             {
-                await LoadDetail(sMake, "");
+                await LoadDetail(sMake, sMake == this.GivenMake ? this.GivenModel : "");
             }
         }
 

@@ -18,6 +18,7 @@ using QuameFen.Shared.Core.Extensions;
 using QuameFen.Shared.Core.Models.Common;
 using QuameFen.Shared.Core.Models.Outbox;
 using QuameFen.Shared.Core.Models.RalvoBex.Patrols.OutboxMessages;
+using QuameFen.Shared.Core.Models.RalvoBex.Violations;
 using QuameFen.Shared.Core.UI.Alert;
 using QuameFen.Shared.Core.WebServices.Common;
 using QuameFen.Shared.Core.WebServices.RalvoBex.PatrolJobService.AutoAssign;
@@ -123,6 +124,13 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Patrols
             if (bSuccess == true)
             {
                 bSuccess = await SetConfigurationValue("PPCompanyLotID", lCompanyLotID);
+            }
+
+            // A chosen lot brings its violations and violation types from the host; a host that
+            // can't be reached leaves the lot chosen all the same.
+            if ((bSuccess == true) && (lCompanyLotID != INVALID_ID))
+            {
+                await new ViolationModel().ExecuteListDeviceConfigBySessionAndLot(lCompanyLotID);
             }
 
             return bSuccess;

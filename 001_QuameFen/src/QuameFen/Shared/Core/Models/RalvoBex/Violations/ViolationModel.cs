@@ -374,7 +374,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Violations
                 var oViolationDataModel = TinyIoCContainer.Current.Resolve<ViolationDataModel>();
                 if( oViolationDataModel != null )
                 {
-                    bSuccess = await oViolationDataModel.UpdateViolationTowJobStatus( oViolation, lStatusID, dStatusTime, sBootID, sDroppedFee, lLotID, sTicketNumber, sDriverNotes );
+                    bSuccess = await oViolationDataModel.UpdateViolationTowJobStatus( oViolation, lStatusID, dStatusTime, sBootID, ( lStatusID == 1005 ) ? sDroppedFee : null, lLotID, sTicketNumber, sDriverNotes );
                     if( bSuccess == true )
                     {
                         // Send to host

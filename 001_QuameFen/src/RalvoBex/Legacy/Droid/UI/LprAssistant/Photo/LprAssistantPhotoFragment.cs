@@ -184,6 +184,11 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Photo
                         ClearLprResultInCache();
                         await UpdateLprStatus(LprStatusMode.Default, "No LPR");
                     }
+                    else if (position < lprImageIndex)
+                    {
+                        // An earlier image goes, so the image selected for LPR moves down by one
+                        UpdateCache(lprAssistantCache => lprAssistantCache.LprImageIndex--);
+                    }
 
                     // Remove the image
                     mPictureAdapter.Items.RemoveAt(position);
