@@ -31,6 +31,7 @@ namespace Plugin.Media
             var name = options?.Name ?? "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + Path.GetExtension(picture);
             var target = Path.Combine(dir, name);
             File.Copy(picture, target, true);
+            File.SetLastWriteTime(target, DateTime.Now);
             HostDevice.Record("camera: picture taken to " + target);
             return Task.FromResult(new MediaFile(target, () => File.OpenRead(target)));
         }

@@ -530,7 +530,8 @@ namespace QuameFen.Stubs.Server
 
         /// <summary>
         /// /v3/recognize_bytes: the body is the image as base64 (raw, as a JSON string, or as the
-        /// form field image_bytes). Answers with the plate and region set in the data.
+        /// form field image_bytes). Answers with the plate and region that a JPEG carries in its comment
+        /// segment (COM, "PLATE REGION"; no plate without one) and the size in its frame header (SOFn).
         /// </summary>
         public (int, string) RecognizeBytes(string sSecretKey, string sCountry, string sBody, string sContentType)
         {
@@ -557,16 +558,24 @@ namespace QuameFen.Stubs.Server
             bool bPng = image.Length > 8 && image[0] == 0x89 && image[1] == 0x50 && image[2] == 0x4E && image[3] == 0x47;
             if (!bJpeg && !bPng) return (400, ToJson(new { error = "No image received: image_bytes must be a base64 JPEG or PNG." }));
 
+            string sComment = "";
+            int iWidth = 0, iHeight = 0;
+            for (int i = 2, n; bJpeg && i + 4 <= image.Length && image[i] == 0xFF && image[i + 1] != 0xDA && i + 2 + (n = image[i + 2] << 8 | image[i + 3]) <= image.Length; i += 2 + n)
+            {
+                if (image[i + 1] == 0xFE && sComment == "") sComment = System.Text.Encoding.ASCII.GetString(image, i + 4, n - 2).Trim();
+                else if (image[i + 1] >= 0xC0 && image[i + 1] <= 0xCF && image[i + 1] != 0xC4 && image[i + 1] != 0xC8 && image[i + 1] != 0xCC) { iHeight = image[i + 5] << 8 | image[i + 6]; iWidth = image[i + 7] << 8 | image[i + 8]; }
+            }
+            string[] plate = sComment.Split(' ', 2);
+            string sPlate = plate[0];
             var r = (JObject)data["recognition"] ?? new JObject();
-            string sPlate = (string)r["plate"] ?? "";
             double dConfidence = (double?)r["confidence"] ?? 0, dRegionConfidence = (double?)r["region_confidence"] ?? 0;
             var result = new JObject
             {
                 ["uuid"] = Guid.NewGuid().ToString(), ["data_type"] = "alpr_results", ["epoch_time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-                ["processing_time"] = new JObject { ["plates"] = 1.0, ["total"] = 1.0 }, ["vehicles"] = new JArray(), ["img_height"] = 0, ["img_width"] = 0,
+                ["processing_time"] = new JObject { ["plates"] = 1.0, ["total"] = 1.0 }, ["vehicles"] = new JArray(), ["img_height"] = iHeight, ["img_width"] = iWidth,
                 ["results"] = sPlate == "" ? new JArray() : new JArray(new JObject
                 {
-                    ["plate"] = sPlate, ["confidence"] = dConfidence, ["region_confidence"] = dRegionConfidence, ["region"] = r["region"],
+                    ["plate"] = sPlate, ["confidence"] = dConfidence, ["region_confidence"] = dRegionConfidence, ["region"] = plate.Length > 1 ? plate[1] : "",
                     ["plate_index"] = 0, ["processing_time_ms"] = 1.0, ["vehicle_detected"] = false, ["matches_template"] = 0, ["requested_topn"] = 10,
                     ["candidates"] = new JArray(new JObject { ["plate"] = sPlate, ["confidence"] = dConfidence, ["matches_template"] = 0 }),
                     ["coordinates"] = new JArray(),
@@ -718,7 +727,7 @@ namespace QuameFen.Stubs.Server
             if (lot != null)
             {
                 var full = LotReply(lot);
-                foreach (var f in new[] { "LotID", "PropertyName", "PhysicalAddress", "ParkingGarageFlag", "ParkingGarageHeightFeet", "ParkingGarageHeightInches" }) c[f] = full[f];
+                foreach (var f in new[] { "LotID", "PropertyName", "PhysicalAddress", "ParkingGarageFlag", "ParkingGarageHeightFeet", "ParkingGarageHeightInches" }) if (full[f] != null) c[f] = full[f];
                 c["LotName"] = lot["Name"];
             }
             return c;

@@ -134,11 +134,11 @@ namespace QuameFen.Tests.Screens
             Environment.SetEnvironmentVariable("OPENALPR_URL", device.Url.Substring(0, device.Url.Length - "pp/".Length) + "v3");
         }
 
-        /// <summary>A JPEG of 640x480 by its header: start, JFIF, frame header, end.</summary>
+        /// <summary>A JPEG of 640x480 by its header: start, JFIF, the plate "ABC1234 us-va" as its comment, frame header, end.</summary>
         public void PutPictureInFrontOfTheCamera()
         {
             var folder = Directory.CreateDirectory(Path.Combine(device.Home, "camera")).FullName;
-            File.WriteAllBytes(Path.Combine(folder, "car.jpg"), Convert.FromBase64String("/9j/4AAQSkZJRgABAQAAAQABAAD/wAARCAHgAoADAREAAhEBAxEB/9k="));
+            File.WriteAllBytes(Path.Combine(folder, "car.jpg"), Convert.FromBase64String("/9j/4AAQSkZJRgABAQAAAQABAAD//gAPQUJDMTIzNCB1cy12Yf/AABEIAeACgAMBEQACEQEDEQH/2Q=="));
         }
 
         public void Dispose() => Environment.SetEnvironmentVariable("OPENALPR_URL", previous);

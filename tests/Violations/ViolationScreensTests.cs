@@ -32,9 +32,10 @@ namespace QuameFen.Tests.Violations
                 var patrol = Device.BackEnd.Rows("patrols").Single(p => (long)p["CompanyLotID"] == 2001);
                 patrol["AssignedUsername"] = "driver1";
                 patrol["Status"] = "ASSIGNED";
-                // The picture in front of the camera: a 32x16 JPEG header (the stand-in reads no pixels).
+                // The picture in front of the camera: a 32x16 JPEG header carrying the plate "ABC1234 us-va" as its comment
+                // (the stand-in reads no pixels).
                 Directory.CreateDirectory(Path.Combine(Device.Home, "camera"));
-                File.WriteAllBytes(Path.Combine(Device.Home, "camera", "plate.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xC0, 0x00, 0x11, 0x08, 0x00, 0x10, 0x00, 0x20, 0x03, 0x01, 0x22, 0x00, 0x02, 0x11, 0x01, 0x03, 0x11, 0x01, 0xFF, 0xD9 });
+                File.WriteAllBytes(Path.Combine(Device.Home, "camera", "plate.jpg"), Convert.FromBase64String("/9j//gAPQUJDMTIzNCB1cy12Yf/AABEIABAAIAMBIgACEQEDEQH/2Q=="));
             }
 
             /// <summary>Logs in on the lot, opens it from My Lots and picks a row of its menu.</summary>
@@ -228,6 +229,19 @@ namespace QuameFen.Tests.Violations
             screen = host.Act("tap oBtnNext");
             Assert.Equal("ViolationAddActivity", StartHost.TopActivity);
             Assert.Contains("ranger_pp_violation_add_license_edittext EditText \"\"", screen);
+        }
+
+        [Fact]
+        public void A_picture_without_a_plate_in_it_reads_as_no_plate_found()
+        {
+            using var lot = new LotDevice();
+            File.WriteAllBytes(Path.Combine(lot.Device.Home, "camera", "plate.jpg"), Convert.FromBase64String("/9j/wAARCAAQACADASIAAhEBAxEB/9k="));
+            using var host = lot.OpenLotMenuRow(CHECK_PLATE);
+
+            var screen = Settled(host, "tap picture");
+
+            Assert.Equal("CheckPlateLprActivity", StartHost.TopActivity);
+            Assert.Contains("lpr_status TextView \"No plate found\"", screen);
         }
     }
 }

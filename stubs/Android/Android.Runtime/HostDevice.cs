@@ -225,6 +225,7 @@ namespace Android.Runtime
                 var target = output.LocalPath();
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(target)));
                 File.Copy(picture, target, true);
+                File.SetLastWriteTime(target, DateTime.Now);
                 result = Result.Ok;
                 Record("camera: picture taken to " + target);
             }
