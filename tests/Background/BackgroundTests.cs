@@ -50,7 +50,8 @@ namespace QuameFen.Tests.Background
         {
             Assert.True(await new PatrolModel().SetSelectedPatrolAndLot(2001));
             Assert.True((await new ViolationModel().CreateViolation("2019", "Blue", "Honda", "Civic", license, "VA", "", 71, "No Permit", "A4", false, false, "")).Success);
-            return (await TinyIoCContainer.Current.Resolve<ViolationDataModel>().QueryViolationsByLot(2001)).Single(v => v.License == license);
+            // The outbox sends it at once: a save the server refuses may already be gone.
+            return (await TinyIoCContainer.Current.Resolve<ViolationDataModel>().QueryViolationsByLot(2001)).SingleOrDefault(v => v.License == license);
         }
 
         /// <summary>Runs body while the server cannot be reached (nothing listens on port 9).</summary>
@@ -79,7 +80,8 @@ namespace QuameFen.Tests.Background
         {
             Assert.Equal(0, await Until(() => TinyIoCContainer.Current.Resolve<OutboxBackgroundModel>().GetPendingMessageCount(), n => n == 0));
             Assert.True((await new ViolationModel().ExecuteListDeviceConfigBySessionAndLot(2001)).Success);
-            return (await TinyIoCContainer.Current.Resolve<ViolationDataModel>().QueryViolationsByLot(2001)).Single(v => v.License == license);
+            // The outbox sends it at once: a save the server refuses may already be gone.
+            return (await TinyIoCContainer.Current.Resolve<ViolationDataModel>().QueryViolationsByLot(2001)).SingleOrDefault(v => v.License == license);
         }
 
         private static async Task<ViolationDataObject> OnServer(long violationID)

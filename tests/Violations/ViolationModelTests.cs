@@ -68,10 +68,14 @@ namespace QuameFen.Tests.Violations
         {
             await OpenLot();
 
-            // RES1001 holds a resident permit on the lot.
-            Assert.True(await Create("RES1001"));
-            var offline = await ViolationsDevice.Stored("RES1001");
-            device.SavePicture(offline.OfflineID, "PhotoViolation_1.jpg");
+            // RES1001 holds a resident permit on the lot; made with a picture while the server is out of reach.
+            Violation offline = null;
+            await ModelsDatabase.Offline(async () =>
+            {
+                Assert.True(await Create("RES1001"));
+                offline = await ViolationsDevice.Stored("RES1001");
+                device.SavePicture(offline.OfflineID, "PhotoViolation_1.jpg");
+            });
             Assert.True(await database.Outbox.SendPendingMessages());
 
             Assert.Null(await ViolationsDevice.Stored("RES1001"));

@@ -268,8 +268,12 @@ namespace Android.Runtime
             if (deliverResult && a.ResultTo != null && a.RequestCode >= 0 && Activities.Contains(a.ResultTo))
                 a.ResultTo.PendingResults.Add((a.RequestCode, a.ResultCodeValue, a.ResultDataValue));
             Reconcile();
-            if (a.State == LifeState.Started || a.State == LifeState.Paused) a.PerformStop();
-            if (a.State != LifeState.Destroyed && a.State != LifeState.Initial) a.PerformDestroy();
+            // As on Android, a finished activity is stopped and destroyed once the one now on top has resumed.
+            Post(() =>
+            {
+                if (a.State == LifeState.Started || a.State == LifeState.Paused) a.PerformStop();
+                if (a.State != LifeState.Destroyed && a.State != LifeState.Initial) a.PerformDestroy();
+            });
         }
 
         /// <summary>The Back key: cancels the open dialog or popup menu, else goes to the top activity's OnBackPressed.</summary>
