@@ -94,6 +94,8 @@ namespace QuameFen.Tests.Violations
 
             Assert.False(await device.Uploader.UploadPendingFiles());
             Assert.True(File.Exists(picture));
+            // Left there, it would go at the next test's login, once for each uploader this process has started.
+            File.Delete(picture);
         }
     }
 }
