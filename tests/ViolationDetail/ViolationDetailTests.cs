@@ -60,8 +60,9 @@ namespace QuameFen.Tests.ViolationDetail
             host.Act("tap ranger_pp_violation_summary_edit");
             host.Act("type ranger_edit_vehicle_summary_year_entry_edittext 2019");
             host.Act("type ranger_edit_vehicle_summary_vin_entry_edittext 4T1BF1FK5JU000001");
-            // No make, then the violation's own (Toyota) again: its model comes back with it.
-            host.Act("item ranger_edit_vehicle_summary_make_entry_spinner 0");
+            // Another make starts at no model; the violation's own (Toyota) again brings its model back.
+            var other = host.Act("item ranger_edit_vehicle_summary_make_entry_spinner 7");
+            Assert.Contains("ranger_edit_vehicle_summary_model_entry_spinner Spinner = \" <Model> \" (0 of 6:", other);
             host.Act("item ranger_edit_vehicle_summary_make_entry_spinner 18");
 
             var screen = host.Act("tap ranger_edit_vehicle_summary_field_save_button");

@@ -268,13 +268,23 @@ namespace Android.Runtime
             if (deliverResult && a.ResultTo != null && a.RequestCode >= 0 && Activities.Contains(a.ResultTo))
                 a.ResultTo.PendingResults.Add((a.RequestCode, a.ResultCodeValue, a.ResultDataValue));
             Reconcile();
-            // As on Android, a finished activity is stopped and destroyed once the one now on top has resumed.
-            Post(() =>
+            // As on Android, a finished activity is stopped and destroyed once the main thread has gone idle after the one
+            // now on top has resumed (its idle report to the activity manager), or after Android's 10 s idle timeout.
+            var looper = MainLooper;
+            new System.Threading.Thread(() =>
             {
-                if (a.State == LifeState.Started || a.State == LifeState.Paused) a.PerformStop();
-                if (a.State != LifeState.Destroyed && a.State != LifeState.Initial) a.PerformDestroy();
-            });
+                looper.WaitIdle(IdleReportMs, 10000);
+                looper.Post(() =>
+                {
+                    if (a.State == LifeState.Started || a.State == LifeState.Paused) a.PerformStop();
+                    if (a.State != LifeState.Destroyed && a.State != LifeState.Initial) a.PerformDestroy();
+                });
+            }) { IsBackground = true }.Start();
         }
+
+        /// <summary>How long the main thread stays idle before it counts as idle for the activity manager (shorter than the
+        /// host's settle time, so that an action's screen comes after the destroys it caused).</summary>
+        const int IdleReportMs = 100;
 
         /// <summary>The Back key: cancels the open dialog or popup menu, else goes to the top activity's OnBackPressed.</summary>
         public static void Back()

@@ -344,11 +344,13 @@ namespace Android.Widget
         public int NumColumns { get; set; } = 1;
     }
 
-    /// <summary>A spinner: the first row is selected (and ItemSelected fired) once it has an adapter with rows, as at layout on Android.</summary>
+    /// <summary>A spinner: the first row is selected (and ItemSelected fired) once it has an adapter with rows, as at layout on Android;
+    /// a new adapter starts again at its first row.</summary>
     public class Spinner : AdapterView
     {
         public Spinner(Context context) : base(context) { }
         public Spinner(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
+        public override IAdapter Adapter { get => base.Adapter; set { selection = -1; base.Adapter = value; } }
         public string Prompt { get; set; }
         public void SetPromptId(int promptId) => Prompt = Context.GetString(promptId);
 
