@@ -68,9 +68,9 @@ namespace QuameFen.RalvoBex.Droid.UI.LotDetail.Violations
                          // On a successful recognition, proceed to the next step after 0.25 second
                          await Task.Delay(TimeSpan.FromMilliseconds(250));
                          
-                         // View can be gone if the user left during the delay; the null check on
-                         // the button covers only a missing button id.
-                         var nextButton = View.FindViewById<Button>(Resource.Id.buttonNext);
+                         // View can be gone if the user left during the delay; then no button is
+                         // found and nothing is clicked.
+                         var nextButton = View?.FindViewById<Button>(Resource.Id.buttonNext);
                          nextButton?.CallOnClick();
                      }
                  }
