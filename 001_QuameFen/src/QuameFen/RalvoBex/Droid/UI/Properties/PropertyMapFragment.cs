@@ -248,6 +248,10 @@ namespace QuameFen.RalvoBex.Droid.UI.Properties
 												// This runs as an async lambda, so Activity may be
 												// null here if the fragment was detached while the
 												// selection was awaited.
+												if (Activity == null)
+												{
+													return;
+												}
 												Activity.StartActivity(typeof(LotDetail.CategoryActivity));                                			                          	
                                 			}
                                 			else
