@@ -7,7 +7,7 @@ namespace QuameFen.Shared.Core.Extensions
         private const string DATE_TIME_OFFSET_SERIALIZED_FORMAT = "O";
 
         /// <summary>
-        /// Tags the value with the given kind before converting; an Unspecified time is read as
+        /// Tags an Unspecified value with the given kind before converting; an Unspecified time is read as
         /// that kind, which is Local unless a caller passes another.
         /// </summary>
         public static DateTimeOffset? ToDateTimeOffset(this DateTime? dateTime, DateTimeKind dateTimeKind = DateTimeKind.Local)
@@ -17,7 +17,7 @@ namespace QuameFen.Shared.Core.Extensions
             {
                 if (dateTime != null)
                 {
-                    if ((dateTime.Value.Kind == DateTimeKind.Unspecified) || (dateTime.Value.Kind != dateTimeKind))
+                    if (dateTime.Value.Kind == DateTimeKind.Unspecified)
                     {
                         dateTime = DateTime.SpecifyKind(dateTime.Value, dateTimeKind);
                     }
