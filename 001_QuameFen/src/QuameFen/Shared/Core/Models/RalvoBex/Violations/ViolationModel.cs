@@ -119,7 +119,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Violations
             {
                 // Only violations built from server data carry an offline ID to compare against.
                 // The server echoes it back as clientToken.
-                if( oViolation.HistoricalOfflineID != null )
+                if( String.IsNullOrEmpty( oViolation.HistoricalOfflineID ) == false )
                 {
                     // ViolationID may have been changed.  Match Offline ID instead.
                     string sPPOfflineID = await GetConfigurationValue<string>( "PPOfflineID" );
