@@ -181,6 +181,10 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.BrowsePlates.Result
                 // only after the values are filled in.
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
+                    if (View == null)
+                    {
+                        return;
+                    }
                     await SetPlateStatus(permitStatus, plate, permitLabel, guestPermitLabel, warningLabel, summary, description);
                     ViewCoordinator.ShowGroup(CoordinatedViewType.Content);
                 });
