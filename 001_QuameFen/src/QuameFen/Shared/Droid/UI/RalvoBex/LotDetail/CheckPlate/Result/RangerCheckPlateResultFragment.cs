@@ -100,21 +100,15 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.CheckPlate.Result
 
 
             View contentView = View.FindViewById(Resource.Id.rangerCheckPlateResultContentView);
-            View activityIndicatorView = View.FindViewById(Resource.Id.rangerActivityIndicatorView);
 
-            // The content group lists the indicator view as well, and inferHideOthers hides every
-            // other group when it is shown, so showing Content brings back both the content and
-            // the indicator views.
+            // The content group lists only the content view, and inferHideOthers hides every
+            // other group when it is shown, so showing Content hides the indicator view.
             var contentGroup = new CoordinatedViewGroup<CoordinatedViewType>(CoordinatedViewType.Content,
                 new List<IPlatformView>()
                 {
                         new AndroidView()
                         {
                             View = contentView
-                        },
-                        new AndroidView()
-                        {
-                            View = activityIndicatorView
                         }
                 },
                 inferHideOthers: true);
@@ -247,6 +241,11 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.CheckPlate.Result
                 // Task.Run.
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
+                    if (View == null)
+                    {
+                        return;
+                    }
+
                     await SetPlateStatus(
                         permitStatus: permitStatus,
                         licensePlate: plate,
