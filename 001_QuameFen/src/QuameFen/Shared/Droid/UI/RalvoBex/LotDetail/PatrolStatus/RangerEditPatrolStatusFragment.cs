@@ -137,7 +137,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.PatrolStatus
 
 				// Uses the spinner created in UfPopulateForm; if no patrol was found there,
 				// m_oStatusListManager is still null.
-				if (await oPatrolModel.UpdatePatrolStatus(oPatrol, m_oStatusListManager.GetSelected().Code))
+				if (m_oStatusListManager != null && await oPatrolModel.UpdatePatrolStatus(oPatrol, m_oStatusListManager.GetSelected().Code))
 				{
 					SaveSuccess();
 				}
