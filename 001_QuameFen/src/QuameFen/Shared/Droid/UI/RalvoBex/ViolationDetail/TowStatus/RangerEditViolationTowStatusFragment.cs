@@ -381,8 +381,8 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
         }
 
         /// <summary>
-        /// Returns null when the violation is null. The trace line below then calls ToDebugJson on
-        /// that null.
+        /// Returns null when the violation is null. The trace line below then logs an empty
+        /// request.
         /// </summary>
         protected SaveRequest SavePrepare(Violation violation)
         {
@@ -414,7 +414,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                 oRequest.TicketNumber = GetTextViewValue(Resource.Id.frm_tow_status_text_ticket, "", true);
                 oRequest.DriverNotes = GetTextViewValue(Resource.Id.frm_tow_status_text_driver_notes, "", true);
             }
-            Logger.Trace($"[RangerEditViolationTowStatusFragment:SavePrepare] request=" + oRequest.ToDebugJson());
+            Logger.Trace($"[RangerEditViolationTowStatusFragment:SavePrepare] request=" + oRequest?.ToDebugJson());
             return oRequest;
         }
 
