@@ -143,7 +143,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
 					string sBootingTowJobStatusDescription = oBootingCodeTable.MatchCodeGetDisplay(iBootStatus) ?? "Unknown";
 
 					PPTowStatusCodeTable oUnbootingCodeTable = new PPTowStatusCodeTable(null, false, true, false);
-					long iUnbootStatus = oBootingCodeTable.GetHighestStatus(oViolation.TowJobSecondStatusID, oViolation.TowJobSecondHostStatusID);
+					long iUnbootStatus = oUnbootingCodeTable.GetHighestStatus(oViolation.TowJobSecondStatusID, oViolation.TowJobSecondHostStatusID);
 					string sUnbootingTowJobStatusDescription = oUnbootingCodeTable.MatchCodeGetDisplay(iUnbootStatus) ?? "Unknown";
 
 					sbTowJobStatus.Append(sBootingTowJobStatusDescription + "  (for Booting)" + "\n" + sUnbootingTowJobStatusDescription + "  (for Unbooting)");
