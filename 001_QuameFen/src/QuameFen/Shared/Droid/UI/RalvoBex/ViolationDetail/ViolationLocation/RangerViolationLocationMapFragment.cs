@@ -157,8 +157,9 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationLocation
             Logger.Trace("[RangerViolationLocationMapFragment:UpdateMap]");
 
             // GoogleMap may only be used on the UI thread. The returned Task finishes before this
-            // lambda runs, so awaiting UpdateMap does not wait for the map to change.
-            Activity.RunOnUiThread(() => {
+            // lambda runs, so awaiting UpdateMap does not wait for the map to change. A fragment
+            // detached while the violation loaded has no Activity and draws nothing.
+            Activity?.RunOnUiThread(() => {
                 if (null != GoogleMap)
                 {
                     Logger.Trace("[RangerViolationLocationMapFragment:UpdateMap] Update the map");
@@ -167,7 +168,11 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationLocation
                     GoogleMap.Clear();
                     // Setting MyLocationEnabled needs location permission at runtime, and the Maps
                     // SDK throws a SecurityException without it.
-                    GoogleMap.MyLocationEnabled = true;
+                    if ((Activity.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted) ||
+                        (Activity.CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) == Android.Content.PM.Permission.Granted))
+                    {
+                        GoogleMap.MyLocationEnabled = true;
+                    }
                     GoogleMap.UiSettings.MapToolbarEnabled = true;
                     GoogleMap.UiSettings.ZoomControlsEnabled = true;
 
