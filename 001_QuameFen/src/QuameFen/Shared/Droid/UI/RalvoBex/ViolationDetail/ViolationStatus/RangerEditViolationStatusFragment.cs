@@ -137,6 +137,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationStatus
 					Logger.Trace("[RangerEditViolationStatusFragment:UfPopulateForm] Populate Lists");
 					// Preselects the violation's current status in the spinner.
 					await m_oStatusListManager.Populate(new CodeTableElement<string, string>("", oViolation.Status));
+					IsPopulated = true;
 				}
 			}
 
