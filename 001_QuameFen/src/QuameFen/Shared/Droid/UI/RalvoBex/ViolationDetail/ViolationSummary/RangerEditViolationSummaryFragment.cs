@@ -156,6 +156,10 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationSummary
         protected void PerformSave()
         {
             Logger.Trace("[RangerEditViolationSummaryFragment:PerformSave]");
+            if (this.CurrentViolation == null)
+            {
+                return;
+            }
             EditViolationHelper oHelper = this.ViolationSavePrepare();
             Logger.Trace("[RangerEditViolationSummaryFragment:PerformSave] oHelper=" + StringUtilities.ForceString(oHelper));
 
