@@ -29,12 +29,15 @@ namespace RalvoBex.Legacy.Droid.QuameFen.RalvoBex.Droid.UI.LprAssistant.Photo
         private PictureAdapter mPictureAdapter;
 
         /// <summary>
-        /// A new fragment starts with no LPR result (null summary, index -1) before OpenAlprInit is
-        /// called.
+        /// A new fragment with no kept photo list starts with no LPR result (null summary, index -1)
+        /// before OpenAlprInit is called.
         /// </summary>
         public LprAssistantPhotoFragment()
         {
-            ClearLprResultInCache();
+            if (TinyIoCContainer.Current.Resolve<ICacheService>()?.LprAssistantCache?.PictureAdapter == null)
+            {
+                ClearLprResultInCache();
+            }
             OpenAlprInit();
         }
 
@@ -161,6 +164,10 @@ namespace RalvoBex.Legacy.Droid.QuameFen.RalvoBex.Droid.UI.LprAssistant.Photo
                     {
                         ClearLprResultInCache();
                         await UpdateLprStatus(LprStatusMode.Default, "No LPR");
+                    }
+                    else if (position < lprImageIndex)
+                    {
+                        UpdateLprResultInCache(lpAssistantCache?.LprResultSummary, lprImageIndex - 1);
                     }
 
                     mPictureAdapter.Items.RemoveAt(position);
