@@ -146,7 +146,7 @@ namespace RalvoBex.Legacy.Droid.Services.Platform.Core
                     // Create the Group if present
                     if (droidNotificationChannel?.Group != null)
                     {
-                        var notificationChannelGroup = notificationManager.GetNotificationChannelGroup(droidNotificationChannel?.Group?.Id);
+                        var notificationChannelGroup = (Build.VERSION.SdkInt >= BuildVersionCodes.P) ? notificationManager.GetNotificationChannelGroup(droidNotificationChannel?.Group?.Id) : null;
                         if (notificationChannelGroup == null)
                         {
                             notificationManager.CreateNotificationChannelGroup(droidNotificationChannel.Group);
