@@ -14,11 +14,19 @@ namespace RalvoBex.Legacy.Droid.UI.Common.CameraLpr
     public class ConfirmationDialog : DialogFragment
     {
         private static Fragment mParent;
-        int RequestCode { get; }
+        private const string ArgRequestCode = "request_code";
+
+        int RequestCode => Arguments != null ? Arguments.GetInt(ArgRequestCode) : 0;
+
+        public ConfirmationDialog()
+        {
+        }
 
         public ConfirmationDialog(int requestCode)
         {
-            RequestCode = requestCode;
+            var args = new Bundle();
+            args.PutInt(ArgRequestCode, requestCode);
+            Arguments = args;
         }
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
