@@ -52,6 +52,7 @@ namespace RalvoBex.Legacy.Droid.UI.Login
                 AlertDialog alert = new AlertDialog.Builder(Xamarin.Essentials.Platform.CurrentActivity)
                                     .SetTitle(this.Resources.GetString(Resource.String.privprop_general_permission_location_access_fail_title))
                                     .SetMessage(sMessage)
+                                    .SetCancelable(false)
                                     .SetPositiveButton("OK", (senderAlert, args) => 
                                     {
                                         Logger.Trace($"[PermissionManagerService:CheckAndRequestPermission] OK Pressed");
