@@ -72,7 +72,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.CheckPlate.Photo
                         // missing, nothing happens.
                         await Task.Delay(TimeSpan.FromMilliseconds(250));
 
-                        Button ctlButton = View.FindViewById<Button>(Resource.Id.button_Next);
+                        Button ctlButton = View?.FindViewById<Button>(Resource.Id.button_Next);
                         ctlButton?.CallOnClick();
                     }
                 }
