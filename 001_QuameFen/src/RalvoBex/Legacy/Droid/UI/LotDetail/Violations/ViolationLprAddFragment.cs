@@ -67,7 +67,7 @@ namespace RalvoBex.Legacy.Droid.UI.LotDetail.Violations
                         await Task.Delay(TimeSpan.FromMilliseconds(250));
                         // Auto-advance happens only on Success. Other statuses wait for the user
                         // to press Next.
-                        this.View.FindViewById<Button>(Resource.Id.oBtnNext)?.CallOnClick();
+                        this.View?.FindViewById<Button>(Resource.Id.oBtnNext)?.CallOnClick();
                     }
                 }
             });
