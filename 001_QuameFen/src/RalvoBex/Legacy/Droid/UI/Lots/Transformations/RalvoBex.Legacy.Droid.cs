@@ -154,6 +154,8 @@ public class LotTransformation : ObjectBase
             //////////////////////////////////////////////////
             var violationModel = new ViolationModel();
             ViolationSummaries = await violationModel.GetViolationSummary(Lots);
+
+            success = true;
         }
         else
         {
