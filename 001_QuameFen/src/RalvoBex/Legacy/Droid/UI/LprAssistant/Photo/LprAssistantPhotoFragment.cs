@@ -25,7 +25,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Photo
     /// <summary>
     /// Camera screen of the LPR Assistant. The picture list and the LPR result are held in
     /// LprAssistantCache, not in the fragment, so they outlive an orientation change. Note that
-    /// every new instance clears the cached LPR result in its constructor.
+    /// a fresh start (not a recreation) clears the cached LPR result in OnCreate.
     /// </summary>
     public class LprAssistantPhotoFragment : CameraLprFragment
     {
@@ -36,13 +36,20 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Photo
         /// </summary>
         public LprAssistantPhotoFragment()
         {
-            // Clear cached LPR Result since we are starting over
-            // (an LPR Result can exist from a Quick Capture or Standard Collection)
-            // (but LPR Assistant doesn't do those other modes)
-            ClearLprResultInCache();
-
             // Init OpenAlpr
             OpenAlprInit();
+        }
+
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            if (savedInstanceState == null)
+            {
+                // Clear cached LPR Result since we are starting over
+                // (an LPR Result can exist from a Quick Capture or Standard Collection)
+                // (but LPR Assistant doesn't do those other modes)
+                ClearLprResultInCache();
+            }
         }
 
         /// <summary>
