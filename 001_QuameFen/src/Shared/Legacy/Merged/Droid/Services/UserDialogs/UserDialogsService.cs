@@ -141,7 +141,9 @@ namespace Shared.Legacy.Merged.Droid.Services.UserDialogs
                     // Looks up the platform's own "day" spinner id, so the hideDay layout tweak
                     // depends on the framework's picker layout.
                     int dayId = context.Resources.GetIdentifier("day", "id", "android");
-                    dialog.DatePicker.FindViewById(dayId).Visibility = ViewStates.Gone;
+                    var dayView = dialog.DatePicker.FindViewById(dayId);
+                    if (dayView != null)
+                        dayView.Visibility = ViewStates.Gone;
                 }
 
                 dialog.SetOnDateSetListener(dateSetListener);
