@@ -56,12 +56,17 @@ namespace Dropbox.Api.Files
 
     public class ListFolderResult
     {
-        internal ListFolderResult(IList<Metadata> oEntries)
+        internal ListFolderResult(IList<Metadata> oEntries, string sCursor, bool bHasMore)
         {
             Entries = oEntries;
+            Cursor  = sCursor;
+            HasMore = bHasMore;
         }
 
         public IList<Metadata> Entries { get; }
+        /// <summary>Where the next page starts, for ListFolderContinueAsync.</summary>
+        public string Cursor { get; }
+        public bool HasMore { get; }
     }
 
     /// <summary>A shared link to list instead of a path; listing through links is not offered here.</summary>
@@ -164,6 +169,13 @@ namespace Dropbox.Api.Files
     {
         private readonly string m_sTag;
         internal ListFolderError(string sTag) { m_sTag = sTag; }
+        public override string ToString() => m_sTag;
+    }
+
+    public class ListFolderContinueError
+    {
+        private readonly string m_sTag;
+        internal ListFolderContinueError(string sTag) { m_sTag = sTag; }
         public override string ToString() => m_sTag;
     }
 
@@ -321,8 +333,10 @@ namespace Dropbox.Api.Files.Routes
         }
 
         /// <summary>
-        /// Lists the folder ("" is the root). Media info, deleted entries, shared members, mounted
-        /// folders and property groups do not arise in a local folder; a limit cuts the entries.
+        /// Lists the folder ("" is the root), a page at a time: a page holds at most limit entries
+        /// (2,000 without one), and HasMore tells that ListFolderContinueAsync gives the next.
+        /// Media info, deleted entries, shared members, mounted folders and property groups do not
+        /// arise in a local folder.
         /// </summary>
         public Task<ListFolderResult> ListFolderAsync( string path
                                                      , bool recursive = false
@@ -335,25 +349,43 @@ namespace Dropbox.Api.Files.Routes
                                                      , TemplateFilterBase includePropertyGroups = null
                                                      , bool includeNonDownloadableFiles = true)
         {
-            const string ROUTE = "files/list_folder";
-            string sLocal = m_oAccount.Local(ROUTE, path);
+            return Task.FromResult(ListPage("files/list_folder", path, recursive, (int)(limit ?? PAGE_SIZE), 0));
+        }
+
+        /// <summary>The next page of the listing that the cursor comes from.</summary>
+        public Task<ListFolderResult> ListFolderContinueAsync(string cursor)
+        {
+            const string ROUTE = "files/list_folder/continue";
+            // The cursor is "OFFSET|PAGESIZE|RECURSIVE|PATH", as ListPage makes it.
+            string[] sParts = cursor?.Split('|', 4);
+            if (sParts == null || sParts.Length != 4 || !int.TryParse(sParts[0], out int iOffset)
+                || !int.TryParse(sParts[1], out int iPageSize) || !bool.TryParse(sParts[2], out bool bRecursive))
+            {
+                throw new ApiException<ListFolderContinueError>(ROUTE, new ListFolderContinueError("reset"));
+            }
+            return Task.FromResult(ListPage(ROUTE, sParts[3], bRecursive, iPageSize, iOffset));
+        }
+
+        private const int PAGE_SIZE = 2000;
+
+        private ListFolderResult ListPage(string sRoute, string path, bool recursive, int iPageSize, int iOffset)
+        {
+            string sLocal = m_oAccount.Local(sRoute, path);
             if (sLocal == null)
             {
-                throw new ApiException<ListFolderError>(ROUTE, new ListFolderError("path/malformed_path"));
+                throw new ApiException<ListFolderError>(sRoute, new ListFolderError("path/malformed_path"));
             }
             if (!Directory.Exists(sLocal))
             {
-                throw new ApiException<ListFolderError>(ROUTE, new ListFolderError(File.Exists(sLocal) ? "path/not_folder" : "path/not_found"));
+                throw new ApiException<ListFolderError>(sRoute, new ListFolderError(File.Exists(sLocal) ? "path/not_folder" : "path/not_found"));
             }
             var oOption = recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-            IEnumerable<Metadata> oEntries = Directory.EnumerateFileSystemEntries(sLocal, "*", oOption)
-                                                      .OrderBy(s => s, StringComparer.Ordinal)
-                                                      .Select(s => Describe(ROUTE, s));
-            if (limit.HasValue)
-            {
-                oEntries = oEntries.Take((int)limit.Value);
-            }
-            return Task.FromResult(new ListFolderResult(oEntries.ToList()));
+            List<string> oLocals = Directory.EnumerateFileSystemEntries(sLocal, "*", oOption)
+                                            .OrderBy(s => s, StringComparer.Ordinal)
+                                            .ToList();
+            int iNext = iOffset + iPageSize;
+            List<Metadata> oEntries = oLocals.Skip(iOffset).Take(iPageSize).Select(s => Describe(sRoute, s)).ToList();
+            return new ListFolderResult(oEntries, $"{iNext}|{iPageSize}|{recursive}|{path}", iNext < oLocals.Count);
         }
 
         /// <summary>The thumbnail is the image itself, for the image kinds Dropbox makes thumbnails of.</summary>

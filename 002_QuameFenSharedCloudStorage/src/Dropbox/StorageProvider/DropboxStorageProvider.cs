@@ -688,12 +688,19 @@ namespace QuameFen.Shared.CloudStorage.Dropbox.StorageProvider
             oStopwatch.Start();
 
             Logger.Trace("[DropboxStorageProvider:ListItems] iLevel=" + iLevel.ToString());
-            // The entries come from this single ListFolderAsync result.
+            // The entries come from ListFolderAsync and every following page of the listing.
             var oFolderResult = await m_oClient.Files.ListFolderAsync(sPath)
                                                .ConfigureAwait(false);
+            var oEntries = new List<Metadata>(oFolderResult.Entries);
+            while (oFolderResult.HasMore)
+            {
+                oFolderResult = await m_oClient.Files.ListFolderContinueAsync(oFolderResult.Cursor)
+                                               .ConfigureAwait(false);
+                oEntries.AddRange(oFolderResult.Entries);
+            }
 
             //Parse each item
-            foreach (var item in oFolderResult.Entries)
+            foreach (var item in oEntries)
             {
                 if (item.IsFolder)
                 {
@@ -767,7 +774,7 @@ namespace QuameFen.Shared.CloudStorage.Dropbox.StorageProvider
                     {
                         // Files are included and folders excluded. With bRecursive, files from
                         // every subfolder are included as well.
-                        List<string> sFilenames = await ListItems(oCloudFolderName.getRemotePath(), true, false, bRecursive, 0).ConfigureAwait(false);
+                        List<string> sFilenames = await ListItems(RemoveTrailingSeparatorCharacters(oCloudFolderName.getRemotePath()), true, false, bRecursive, 0).ConfigureAwait(false);
 
                         //Parse each entry and add result
                         foreach (var sPath in sFilenames)
@@ -832,7 +839,7 @@ namespace QuameFen.Shared.CloudStorage.Dropbox.StorageProvider
                 {
                     try
                     {
-                        List<string> sFilenames = await ListItems(oCloudFolderName.getRemotePath(), true, false, bRecursive, 0).ConfigureAwait(false);
+                        List<string> sFilenames = await ListItems(RemoveTrailingSeparatorCharacters(oCloudFolderName.getRemotePath()), true, false, bRecursive, 0).ConfigureAwait(false);
 
                         //Parse each entry and add result
                         foreach (var sPath in sFilenames)
