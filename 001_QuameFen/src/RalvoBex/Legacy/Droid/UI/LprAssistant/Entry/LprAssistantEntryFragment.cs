@@ -117,6 +117,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Entry
                 // State
                 m_oStateListManager = new CodeTableSpinnerManager<string, string>(Activity, View.FindViewById<Spinner>(Resource.Id.lpr_state), new StateCodeTable(true), Resource.Layout.single_spinner_codetable_item_blue, Resource.Id.spinnerItemTextView);
                 await m_oStateListManager.Populate(new CodeTableElement<string, string>("", lprState));
+                IsPopulated = true;
             }
 
             // Done

@@ -108,6 +108,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.PatrolStatus
 					Logger.Trace("[RangerEditPatrolStatusFragment:UfPopulateForm] Populate Lists");
 					// Preselects the patrol's current status.
 					await m_oStatusListManager.Populate(new CodeTableElement<string, string>("", oPatrol.Status));
+					IsPopulated = true;
 				}
 			}
 

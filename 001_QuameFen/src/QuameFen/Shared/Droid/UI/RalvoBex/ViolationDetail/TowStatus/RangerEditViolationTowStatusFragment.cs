@@ -223,6 +223,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                         // the user touches the spinner.
                         StatusChanged(IsOutcomeBooting);
                     }
+                    IsPopulated = true;
                 }
 
                 // Runs even when no violation was found. It needs m_oLotListManager, which is null

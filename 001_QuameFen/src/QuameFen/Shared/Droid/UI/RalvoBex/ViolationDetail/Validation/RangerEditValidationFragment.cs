@@ -98,6 +98,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Validation
 
                 // TIME
                 SetTextViewValue(Resource.Id.ranger_edit_validation_entry_textview, this.ValidatedTime.ToLocalTime().ToDateAndTimeString());
+                this.IsPopulated = true;
             }
             Logger.Trace("[RangerEditValidationFragment:UfPopulateForm] Complete");
         }

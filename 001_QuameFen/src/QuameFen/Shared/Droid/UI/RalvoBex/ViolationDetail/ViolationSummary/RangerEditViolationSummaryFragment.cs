@@ -136,6 +136,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationSummary
                     // chosen make.
                     await this.m_oVehicleMakeModelListManager.Populate(this.CurrentViolation.VehicleMake.Trim(), this.CurrentViolation.VehicleModel.Trim());
                     await this.m_oStateListManager.Populate(new CodeTableElement<string, string>("", this.CurrentViolation.LicenseState.Trim()));
+                    this.IsPopulated = true;
                 }
             }
 
