@@ -240,7 +240,9 @@ namespace RalvoBex.Legacy.Droid.UI.Properties
 										    // alert naming the lot id.
 										    if (await oPatrolModel.SetSelectedPatrolAndLot(oLotSummary.Item.CompanyLotID) )
 										    {
-											    Activity.StartActivity(typeof(CategoryActivity));
+											    // A fragment detached while the selection was
+											    // awaited has no Activity and opens nothing.
+											    Activity?.StartActivity(typeof(CategoryActivity));
 										    }
 										    else
 										    {
