@@ -151,7 +151,12 @@ namespace QuameFen.RalvoBex.Droid.UI.Properties
                             GoogleMap.Clear();
 
                             // This causes a point to be displayed on the map of the device's current location.
-                            GoogleMap.MyLocationEnabled = true;
+                            // It needs the location permission, and the Maps SDK throws without it.
+                            if ((Activity.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted) ||
+                                (Activity.CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) == Android.Content.PM.Permission.Granted))
+                            {
+                                GoogleMap.MyLocationEnabled = true;
+                            }
 
                             GoogleMap.UiSettings.MapToolbarEnabled = true;
                             GoogleMap.UiSettings.ZoomControlsEnabled = true;

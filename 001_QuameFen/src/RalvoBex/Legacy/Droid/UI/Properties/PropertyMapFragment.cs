@@ -147,8 +147,13 @@ namespace RalvoBex.Legacy.Droid.UI.Properties
 						    // Remove any existing markers.
 						    GoogleMap.Clear();
 
-						    // Enable the My Location and the My Location button.
-						    GoogleMap.MyLocationEnabled = true;
+						    // Enable the My Location and the My Location button. It needs the
+						    // location permission, and the Maps SDK throws without it.
+						    if ((this.Activity.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted) ||
+						        (this.Activity.CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) == Android.Content.PM.Permission.Granted))
+						    {
+							    GoogleMap.MyLocationEnabled = true;
+						    }
 
 						    // Enable the zoom controls.
 						    this.GoogleMap.UiSettings.MapToolbarEnabled = true;

@@ -129,7 +129,13 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.LotLocation
                     // markers and listeners are dropped.
                     GoogleMap.Clear();
 
-                    GoogleMap.MyLocationEnabled = true;
+                    // MyLocationEnabled needs the location permission, and the Maps SDK throws
+                    // without it.
+                    if ((this.Activity.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted) ||
+                        (this.Activity.CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) == Android.Content.PM.Permission.Granted))
+                    {
+                        GoogleMap.MyLocationEnabled = true;
+                    }
                     GoogleMap.UiSettings.MapToolbarEnabled = true;
                     GoogleMap.UiSettings.ZoomControlsEnabled = true;
 
