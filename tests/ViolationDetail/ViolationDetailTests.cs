@@ -84,6 +84,9 @@ namespace QuameFen.Tests.ViolationDetail
             host.Act("tap ranger_pp_violation_status_fragment_button_edit");
             host.Act("item ranger_pp_edit_violation_status_fragment_spinner_status 1");
             host.Act("type ranger_pp_edit_violation_status_fragment_driver_notes Ready to tow, owner notified");
+            // Another screen over the form and back again keeps what was typed.
+            host.Act("start RangerAppAlertsActivity");
+            host.Act("back");
 
             var screen = host.Act("tap ranger_pp_edit_violation_status_fragment_button_save");
 

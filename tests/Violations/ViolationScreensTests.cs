@@ -164,6 +164,7 @@ namespace QuameFen.Tests.Violations
             Assert.Contains("rangerLicensePlateStatus TextView \"PERMIT\"", screen);
             Assert.Contains("rangerCheckPlateResultLicensePlateTextView TextView \"RES1001 (VA)\"", screen);
             Assert.Contains("rangerCheckPlateResultPermitTextView TextView \"Yes\"", screen);
+            Assert.DoesNotContain("Please Wait...", screen);
 
             host.Act("back");
             host.Act("type rangerCheckPlateEntryLicensePlateEditText ZZZ4321");
