@@ -108,6 +108,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.PatrolStatus
 					Logger.Trace("[RangerEditPatrolStatusFragment:UfPopulateForm] Populate Lists");
 					// Preselects the patrol's current status.
 					await m_oStatusListManager.Populate(new CodeTableElement<string, string>("", oPatrol.Status));
+					IsPopulated = true;
 				}
 			}
 
@@ -137,7 +138,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.PatrolStatus
 
 				// Uses the spinner created in UfPopulateForm; if no patrol was found there,
 				// m_oStatusListManager is still null.
-				if (await oPatrolModel.UpdatePatrolStatus(oPatrol, m_oStatusListManager.GetSelected().Code))
+				if (m_oStatusListManager != null && await oPatrolModel.UpdatePatrolStatus(oPatrol, m_oStatusListManager.GetSelected().Code))
 				{
 					SaveSuccess();
 				}

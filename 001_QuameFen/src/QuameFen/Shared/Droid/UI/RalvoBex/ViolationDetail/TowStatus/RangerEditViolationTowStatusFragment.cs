@@ -223,6 +223,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                         // the user touches the spinner.
                         StatusChanged(IsOutcomeBooting);
                     }
+                    IsPopulated = true;
                 }
 
                 // Runs even when no violation was found. It needs m_oLotListManager, which is null
@@ -381,8 +382,8 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
         }
 
         /// <summary>
-        /// Returns null when the violation is null. The trace line below then calls ToDebugJson on
-        /// that null.
+        /// Returns null when the violation is null. The trace line below then logs an empty
+        /// request.
         /// </summary>
         protected SaveRequest SavePrepare(Violation violation)
         {
@@ -414,7 +415,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                 oRequest.TicketNumber = GetTextViewValue(Resource.Id.frm_tow_status_text_ticket, "", true);
                 oRequest.DriverNotes = GetTextViewValue(Resource.Id.frm_tow_status_text_driver_notes, "", true);
             }
-            Logger.Trace($"[RangerEditViolationTowStatusFragment:SavePrepare] request=" + oRequest.ToDebugJson());
+            Logger.Trace($"[RangerEditViolationTowStatusFragment:SavePrepare] request=" + oRequest?.ToDebugJson());
             return oRequest;
         }
 
