@@ -11,6 +11,7 @@ using BririDex.Shared.Core.Geolocation;
 using BririDex.Shared.Core.UI.Alert;
 using BririDex.Shared.Core.Utilities;
 
+using QuameFen.Shared.Common.Enums;
 using QuameFen.Shared.Common.Extensions;
 using QuameFen.Shared.Core.Models.Common;
 using QuameFen.Shared.Core.Models.Outbox;
@@ -374,7 +375,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Violations
                 var oViolationDataModel = TinyIoCContainer.Current.Resolve<ViolationDataModel>();
                 if( oViolationDataModel != null )
                 {
-                    bSuccess = await oViolationDataModel.UpdateViolationTowJobStatus( oViolation, lStatusID, dStatusTime, sBootID, ( lStatusID == 1005 ) ? sDroppedFee : null, lLotID, sTicketNumber, sDriverNotes );
+                    bSuccess = await oViolationDataModel.UpdateViolationTowJobStatus( oViolation, lStatusID, dStatusTime, sBootID, ( lStatusID == (long)JobStatusEnum.HOOKED ) ? sDroppedFee : null, lLotID, sTicketNumber, sDriverNotes );
                     if( bSuccess == true )
                     {
                         // Send to host
@@ -387,8 +388,8 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Violations
                         // The dropped fee is sent only with status 1005, and the lot only with
                         // status 1018. With any other status these fields go out as null, whatever
                         // the caller passed.
-                        oRequestPayload.towJobDroppedFee = ( lStatusID == 1005 ) ? sDroppedFee : null;
-                        oRequestPayload.towJobLotID = ( lStatusID == 1018 ) ? lLotID : null;
+                        oRequestPayload.towJobDroppedFee = ( lStatusID == (long)JobStatusEnum.HOOKED ) ? sDroppedFee : null;
+                        oRequestPayload.towJobLotID = ( lStatusID == (long)JobStatusEnum.DROPPED ) ? lLotID : null;
                         oRequestPayload.towJobTicketNumber = sTicketNumber;
                         oRequestPayload.DriverNotes = sDriverNotes;
 
@@ -441,7 +442,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.Violations
                         oRequestPayload.towJobBootID = bootID;
                         // As in UpdateTowJobStatus, the booting fee is sent only with status 1005.
                         // It goes in the unbooted fee field.
-                        oRequestPayload.towJobUnbootedFee = ( statusID == 1005 ) ? bootingFee : null;
+                        oRequestPayload.towJobUnbootedFee = ( statusID == (long)JobStatusEnum.HOOKED ) ? bootingFee : null;
                         oRequestPayload.towJobTicketNumber = ticketNumber;
                         oRequestPayload.DriverNotes = driverNotes;
 

@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 
 using QuameFen.Shared.Common;
+using QuameFen.Shared.Common.Enums;
 using QuameFen.Shared.Common.Extensions;
 using BririDex.Shared.Core.CodeTables;
 using BririDex.Shared.Core.UI.ViewCoordination;
@@ -258,32 +259,32 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                 if (lCode != null && sDisplay != null)
                 {
                     // Hooked
-                    if (lCode == 1005 && sDisplay == "Hooked")
+                    if (lCode == (long)JobStatusEnum.HOOKED && sDisplay == "Hooked")
                     {
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusHooked;
                         iFocusID = Resource.Id.frm_tow_status_text_dropped;
                     }
                     // Booted
-                    else if (lCode == 1005 && sDisplay == "Booted")
+                    else if (lCode == (long)JobStatusEnum.HOOKED && sDisplay == "Booted")
                     {
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusBooted;
                         iFocusID = Resource.Id.frm_tow_status_text_boot;
                     }
                     // Unbooted
-                    else if (lCode == 1005 && sDisplay == "Unbooted")
+                    else if (lCode == (long)JobStatusEnum.HOOKED && sDisplay == "Unbooted")
                     {
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusUnbooted;
                         iFocusID = Resource.Id.frm_tow_status_text_unbooting;
                     }
                     // Serviced
-                    else if (lCode == 1005 && sDisplay == "Serviced")
+                    else if (lCode == (long)JobStatusEnum.HOOKED && sDisplay == "Serviced")
                     {
                         // Serviced uses the same layout as Hooked, so the dropped fee field is
                         // offered for both.
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusHooked;
                         iFocusID = Resource.Id.frm_tow_status_text_dropped;
                     }
-                    else if (lCode == 1018)
+                    else if (lCode == (long)JobStatusEnum.DROPPED)
                     {
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusDropped;
                         iFocusID = Resource.Id.frm_tow_status_text_ticket;
@@ -291,12 +292,12 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                     }
 
                     // Booted Quick Clear
-                    else if (lCode == 1006 && isBootingOutcome)
+                    else if (lCode == (long)JobStatusEnum.QUICKCLEAR && isBootingOutcome)
                     {
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusBootedPlusQuickClear;
                         iFocusID = Resource.Id.frm_tow_status_text_boot;
                     }
-                    else if (lCode == 1006)
+                    else if (lCode == (long)JobStatusEnum.QUICKCLEAR)
                     {
                         CurrentContentViewType = TowStatusCoordinatedViewType.ContentCommonPlusQuickClear;
                         iFocusID = Resource.Id.frm_tow_status_text_ticket;
@@ -347,7 +348,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                 // Code 1005 together with a valid dropped fee means the job will be quick cleared,
                 // so the user must confirm first. Cancel sends nothing and leaves the form as it
                 // is.
-                if (oSaveRequest.TowStatusID == 1005 && !string.IsNullOrWhiteSpace(oSaveRequest.DroppedFee))
+                if (oSaveRequest.TowStatusID == (long)JobStatusEnum.HOOKED && !string.IsNullOrWhiteSpace(oSaveRequest.DroppedFee))
                 {
                     new Android.App.AlertDialog.Builder((Context)Activity)
                          .SetTitle($"Hooked with Dropped Fee")

@@ -123,9 +123,9 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationSummary
                     SetTextViewValue(Resource.Id.ranger_edit_vehicle_summary_space_entry_edittext, this.CurrentViolation.Space);
                     SetSwitchValue(Resource.Id.ranger_edit_vehicle_summary_warning_tag_entry_switch, this.CurrentViolation.WarningTaggedFlag, this.CurrentViolation.WarningTaggedFlag);
 
-                    this.m_oVehicleColorListManager = new CodeTableSpinnerManager<string, string>(this.Activity, this.View.FindViewById<Spinner>(Resource.Id.ranger_edit_vehicle_summary_color_entry_spinner), new VehicleColorCodeTable(true), Resource.Layout.SimpleSpinnerCustomBackground, 2131296992);
+                    this.m_oVehicleColorListManager = new CodeTableSpinnerManager<string, string>(this.Activity, this.View.FindViewById<Spinner>(Resource.Id.ranger_edit_vehicle_summary_color_entry_spinner), new VehicleColorCodeTable(true), Resource.Layout.SimpleSpinnerCustomBackground, Resource.Id.simple_spinner_custom_background_text);
                     this.m_oVehicleMakeModelListManager = new RangerVehicleMakeModelListManager(this.Activity, this.View.FindViewById<Spinner>(Resource.Id.ranger_edit_vehicle_summary_make_entry_spinner), this.View.FindViewById<Spinner>(Resource.Id.ranger_edit_vehicle_summary_model_entry_spinner));
-                    this.m_oStateListManager = new CodeTableSpinnerManager<string, string>(this.Activity, this.View.FindViewById<Spinner>(Resource.Id.ranger_edit_vehicle_summary_state_entry_spinner), new StateCodeTable(true), Resource.Layout.SimpleSpinnerCustomBackground, 2131296992);
+                    this.m_oStateListManager = new CodeTableSpinnerManager<string, string>(this.Activity, this.View.FindViewById<Spinner>(Resource.Id.ranger_edit_vehicle_summary_state_entry_spinner), new StateCodeTable(true), Resource.Layout.SimpleSpinnerCustomBackground, Resource.Id.simple_spinner_custom_background_text);
 
                     Logger.Trace("[RangerEditViolationSummaryFragment:UfPopulateForm] Populate Lists");
                     // VehicleColor, VehicleMake, VehicleModel and LicenseState must be non-null,
