@@ -117,7 +117,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprDemo {
             // Without a photo nothing is sent, and the dialog only tells the user to tap the
             // image.
             if (imageView.Tag == null) {
-                new Android.App.AlertDialog.Builder((Android.Content.Context)Activity)
+                new Android.App.AlertDialog.Builder(Activity)
                     .SetTitle("No Photo")
                     .SetMessage("Please tap the image to take a photo.")
                     .SetPositiveButton("OK", (senderAlert, args) => {

@@ -152,7 +152,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.LicensePlates
                             // Existing rows for the lot are deleted before the new list is
                             // inserted, so the stored set mirrors the latest response rather than
                             // growing with duplicates.
-                            var bond = await oLicensePlateDataModel.DeleteByLot(companyLotID);
+                            await oLicensePlateDataModel.DeleteByLot(companyLotID);
                             var t = await oLicensePlateDataModel.Populate(oResponsePayload.Platelist, (o) => (new AllowListConverterForBulkInsert(companyLotID)).Convert(o));
                             // Success reflects the bulk insert, not the delete.
                             oExecuteResult.Success = t;
@@ -216,7 +216,7 @@ namespace QuameFen.Shared.Core.Models.RalvoBex.LicensePlates
                         LicensePlateDataModel oLicensePlateDataModel = TinyIoCContainer.Current.Resolve<LicensePlateDataModel>();
                         if (oLicensePlateDataModel != null)
                         {
-                            var bond = await oLicensePlateDataModel.DeleteByLot(companyLotID);
+                            await oLicensePlateDataModel.DeleteByLot(companyLotID);
                             var t = await oLicensePlateDataModel.Populate(oResponsePayload.Platelist, (o) => (new AllowListConverterForBulkInsert(companyLotID)).Convert(o));
                             oExecuteResult.Success = t;
                         }

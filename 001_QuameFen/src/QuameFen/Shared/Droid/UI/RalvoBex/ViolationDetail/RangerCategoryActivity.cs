@@ -105,7 +105,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail
             base.OnActivityResult(iRequestCode, oResultCode, data);
 
             // Let the camera do it
-            var oCamera = TinyIoCContainer.Current.Resolve<AndroidCamera>() as AndroidCamera;
+            var oCamera = TinyIoCContainer.Current.Resolve<AndroidCamera>();
             // The resolved camera gets every result, whatever the request code, and decides itself
             // whether the result belongs to it.
             if (oCamera != null)

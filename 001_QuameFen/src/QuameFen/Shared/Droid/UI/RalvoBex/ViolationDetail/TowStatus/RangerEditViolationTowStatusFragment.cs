@@ -202,7 +202,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                     if (oStatusSpinner != null)
                     {
                         // Manager for the spinner and backing code table (filter on existing terminal state)
-                        m_oStatusListManager = new CodeTableSpinnerManager<string, long>(base.Activity, oStatusSpinner, new PPTowStatusCodeTable((long?)oViolation.GetActiveTowJobStatusID(), oViolation.IsBootingCall(), oViolation.IsUnbootingCall()), Resource.Layout.RangerSpinnerItem, Resource.Id.spinner_item_text);
+                        m_oStatusListManager = new CodeTableSpinnerManager<string, long>(base.Activity, oStatusSpinner, new PPTowStatusCodeTable(oViolation.GetActiveTowJobStatusID(), oViolation.IsBootingCall(), oViolation.IsUnbootingCall()), Resource.Layout.RangerSpinnerItem, Resource.Id.spinner_item_text);
                         Logger.Trace("[RangerEditViolationTowStatusFragment:UfPopulateForm] Populate Lists");
                         // Preselects the violation's current status. The empty display string
                         // means the match is made on the code alone.
@@ -350,7 +350,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                 // is.
                 if (oSaveRequest.TowStatusID == (long)JobStatusEnum.HOOKED && !string.IsNullOrWhiteSpace(oSaveRequest.DroppedFee))
                 {
-                    new Android.App.AlertDialog.Builder((Context)Activity)
+                    new Android.App.AlertDialog.Builder(Activity)
                          .SetTitle($"Hooked with Dropped Fee")
                          .SetMessage($"This Tow Job will be automatically Quick Cleared because a Dropped Fee has been collected.")
                          .SetPositiveButton("OK", (senderAlert, args) =>
@@ -395,7 +395,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
                 oRequest.IsSecondTowJob = violation.IsUnbootingCall();
                 // Assumes the status manager exists and has a selection. GetSelected() is
                 // dereferenced without a null check.
-                oRequest.TowStatusID = (long?)m_oStatusListManager.GetSelected().Code ?? default;
+                oRequest.TowStatusID = m_oStatusListManager.GetSelected().Code;
 
                 string sDisplay = m_oStatusListManager.GetSelected().Display;
                 Logger.Trace($"[RangerEditViolationTowStatusFragment:SavePrepare] oRequest.TowStatusID={oRequest.TowStatusID}, display={sDisplay}");
@@ -508,7 +508,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.TowStatus
             // Display a toast or alert of the error that occurred.
             Activity.RunOnUiThread(() =>
             {
-                new Android.App.AlertDialog.Builder((Context)Activity)
+                new Android.App.AlertDialog.Builder(Activity)
                      .SetTitle($"Save Failure")
                      .SetMessage(sErrorMessage)
                      .SetPositiveButton("OK", (senderAlert, args) =>

@@ -157,7 +157,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Validation
         protected void ValidateSuccess()
         {
             Logger.Trace($"[RangerEditValidationFragment:ValidateSuccess]");
-            ((Activity)this.Activity).Finish();
+            this.Activity.Finish();
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.Validation
         protected void ValidateFailure(int iErrorCode, string sErrorMessage)
         {
             Logger.Trace($"[RangerEditValidationFragment:ValidateFailure]");
-            ((Activity)this.Activity).RunOnUiThread(() =>
+            this.Activity.RunOnUiThread(() =>
             {
                 new AlertDialog.Builder(this.Activity)
                 .SetTitle("Validate Failure")

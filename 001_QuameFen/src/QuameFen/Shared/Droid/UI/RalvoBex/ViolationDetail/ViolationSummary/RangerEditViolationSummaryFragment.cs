@@ -297,7 +297,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationSummary
         protected void SaveSuccess()
         {
             Logger.Trace($"[RangerEditViolationSummaryFragment:SaveSuccess]");
-            ((Activity)this.Activity).Finish();
+            this.Activity.Finish();
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.ViolationDetail.ViolationSummary
         protected void SaveFailure(int iErrorCode, string sErrorMessage)
         {
             Logger.Trace($"[RangerEditViolationSummaryFragment:SaveFailure]");
-            ((Activity)this.Activity).RunOnUiThread(() =>
+            this.Activity.RunOnUiThread(() =>
             {
                 new AlertDialog.Builder(this.Activity)
                 .SetTitle("Save Failure")

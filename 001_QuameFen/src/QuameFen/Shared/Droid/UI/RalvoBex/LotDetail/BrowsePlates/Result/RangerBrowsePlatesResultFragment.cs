@@ -60,7 +60,7 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.BrowsePlates.Result
             RangerActivityIndicatorBuilder activityIndicatorBuilder = new RangerActivityIndicatorBuilder(View);
             activityIndicatorBuilder.SetTopLabel("Checking Plate").SetBottomLabel("Please Wait...");
 
-            ViewCoordinator.PlatformNavigation = new AndroidNavigation() { Activity = (BaseFragmentActivity)(object)Activity };
+            ViewCoordinator.PlatformNavigation = new AndroidNavigation() { Activity = (BaseFragmentActivity)Activity };
             AndroidView dataView = new AndroidView() { View = View.FindViewById(QuameFen.Shared.Droid.Resource.Id.ralvoBex_lotDetail_browsePlates_result_data_layout) };
             AndroidView buttonView = new AndroidView() { View = View.FindViewById(QuameFen.Shared.Droid.Resource.Id.ralvoBex_lotDetail_browsePlates_result_button_layout) };
             // Content starts visible and the activity group hidden; showing one group is expected
