@@ -168,11 +168,11 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Photo
             var position = (int)((View)sender).Tag;
             Logger.Trace(string.Format("[LprAssistantPhotoFragment.Custom:PictureAdapter_ItemClick] position={0}", position));
             PopupMenu popup = null;
-            var sitter = (View)sender;
-            if (sitter != null)
+            var itemView = (View)sender;
+            if (itemView != null)
             {
-                var imageView = sitter.FindViewById<ImageView>(Resource.Id.pictureView);
-                var textView = sitter.FindViewById<TextView>(Resource.Id.pictureHint);
+                var imageView = itemView.FindViewById<ImageView>(Resource.Id.pictureView);
+                var textView = itemView.FindViewById<TextView>(Resource.Id.pictureHint);
                 popup = new PopupMenu(Activity, imageView);
             }
             popup.Inflate(Resource.Menu.lpr_assistant_popup_menu);
