@@ -269,7 +269,7 @@ namespace AndroidX.Fragment.App
             if (f.State == LifeState.Initial)
             {
                 f.OnAttach(a);
-                f.OnCreate(f.Arguments == null ? null : null);
+                f.OnCreate(null);
                 f.State = LifeState.Created;
             }
             ViewGroup container = layoutParent;
