@@ -23,7 +23,7 @@ using Xunit;
 namespace QuameFen.Tests.Background
 {
     /// <summary>
-    /// J34-J40 through the host, from the Application's start: the foreground service and the
+    /// Through the host, from the Application's start: the foreground service and the
     /// background models it keeps running. Violations are saved as the add form saves them.
     /// </summary>
     [Collection("BackEnd")]

@@ -14,7 +14,7 @@ using Xunit;
 namespace QuameFen.Tests.LotTools
 {
     /// <summary>
-    /// J14-J16 and J20 through the host, from the Application's start: a logged-in driver, a lot
+    /// Through the host, from the Application's start: a logged-in driver, a lot
     /// selected through the app's own PatrolModel (as the lot lists do), then the screen from the
     /// lot menu or, where the code has no way in, by its class name.
     /// </summary>

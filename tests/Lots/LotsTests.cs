@@ -11,7 +11,7 @@ using Xunit;
 namespace QuameFen.Tests.Lots
 {
     /// <summary>
-    /// J5-J13 through the host, from the Application's start with the seeded server: My Lots, nearby
+    /// Through the host, from the Application's start with the seeded server: My Lots, nearby
     /// assignment, the all-lots map, the properties and patrols lists, the lot menu, summary,
     /// location and assignment; then the paths with no position yet and a refused request.
     /// </summary>

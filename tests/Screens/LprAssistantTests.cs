@@ -8,7 +8,7 @@ using Xunit;
 namespace QuameFen.Tests.Screens
 {
     /// <summary>
-    /// J33 through the host: the LPR assistant from the main menu, a photo read by recognition, the
+    /// Through the host: the LPR assistant from the main menu, a photo read by recognition, the
     /// entry form, and the submission through the outbox to the back end; then the empty-plate path.
     /// </summary>
     [Collection("BackEnd")]

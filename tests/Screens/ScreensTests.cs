@@ -11,7 +11,7 @@ using Xunit;
 namespace QuameFen.Tests.Screens
 {
     /// <summary>
-    /// J29-J32 through the host, from the Application's start and the main menu: settings, recent
+    /// Through the host, from the Application's start and the main menu: settings, recent
     /// alerts, the app event log (Advanced) and the LPR demo.
     /// </summary>
     [Collection("BackEnd")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace QuameFen.Tests.Start
 {
     /// <summary>
-    /// J1-J4 through the host, from the Application's start: boot, log in, the main menu, log out.
+    /// Through the host, from the Application's start: boot, log in, the main menu, log out.
     /// </summary>
     // In the back end's collection: these tests share the service address and the container, one at a time.
     [Collection("BackEnd")]

@@ -8,7 +8,7 @@ using static QuameFen.Tests.ViolationDetail.ViolationDetailHost;
 namespace QuameFen.Tests.ViolationDetail
 {
     /// <summary>
-    /// J21-J28 through the host, from the Application's start: the violation menu and its screens,
+    /// Through the host, from the Application's start: the violation menu and its screens,
     /// each ending in the server's record of the violation.
     /// </summary>
     [Collection("BackEnd")]

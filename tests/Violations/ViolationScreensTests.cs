@@ -13,7 +13,7 @@ using Xunit;
 namespace QuameFen.Tests.Violations
 {
     /// <summary>
-    /// J17-J19 through the host, from the Application's start with the seeded server: the lot's
+    /// Through the host, from the Application's start with the seeded server: the lot's
     /// violation list, adding a violation from a plate photo, checking a plate; then the refused
     /// inputs. The driver has the patrol of lot 2001 (Bayview North) and stands on it.
     /// </summary>
