@@ -117,9 +117,8 @@ namespace QuameFen.Shared.CloudStorage.Common.StorageProvider
 
             if (oFolderName != null)
             {
-                // The cast goes from the file name type to the folder name type and throws at run
-                // time if the object is not a CloudFolderName.
-                List<CloudFileName> oFileName = await ListFiles((CloudFolderName)oFolderName).ConfigureAwait(false);
+                // A CloudFileName is a CloudFolderName, so the folder of the given name is listed.
+                List<CloudFileName> oFileName = await ListFiles(oFolderName).ConfigureAwait(false);
                 if (oFileName != null)
                 {
                     for (int i = 0; i < oFileName.Count; i++)
