@@ -27,7 +27,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Entry
         /// </summary>
         public LprAssistantEntryActivity() : base()
         {
-            Logger.Trace("[LprAssistantEntryActivity:LprDemoActivity]");
+            Logger.Trace("[LprAssistantEntryActivity:LprAssistantEntryActivity]");
         }
 
         // region Initialization and Cleanup

@@ -11,7 +11,7 @@ namespace RalvoBex.Legacy.Droid.UI.LprAssistant.Photo {
     public class LprAssistantPhotoActivity : BaseFragmentActivity {
 
         public LprAssistantPhotoActivity () {
-            Logger.Trace("[LprAssistantPhotoActivity:LprDemoActivity]");
+            Logger.Trace("[LprAssistantPhotoActivity:LprAssistantPhotoActivity]");
         }
 
         public override void UfInitializeScreen (Android.OS.Bundle oBundle) {

@@ -18,7 +18,7 @@ namespace RalvoBex.Legacy.Droid.QuameFen.RalvoBex.Droid.UI.LprAssistant.Entry
     {
         public LprAssistantEntryActivity()
         {
-            Logger.Trace("[LprAssistantEntryActivity:LprDemoActivity]");
+            Logger.Trace("[LprAssistantEntryActivity:LprAssistantEntryActivity]");
         }
 
         public override void UfInitializeScreen(Bundle oBundle)
