@@ -185,14 +185,14 @@ namespace RalvoBex.Legacy.Droid.UI.Lots
 						// Assignments go only to the lots that were selected when OK was pressed,
 						// using the list built before the dialog opened.
 						var assignCount = 0;
-						var patrolModel2 = new PatrolModel();
+						var assignPatrolModel = new PatrolModel();
 
 						foreach (var lot in lotsSelected.OrEmptyIfNull())
 						{
 							if (lot == null)
 								continue;
 
-							bool patrolAssignSuccess = await patrolModel2.RequestPatrolAssignment(lot.CompanyLotID);
+							bool patrolAssignSuccess = await assignPatrolModel.RequestPatrolAssignment(lot.CompanyLotID);
 							if (patrolAssignSuccess)
 								assignCount++;
 
