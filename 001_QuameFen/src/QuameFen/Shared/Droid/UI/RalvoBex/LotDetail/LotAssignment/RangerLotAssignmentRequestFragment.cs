@@ -84,7 +84,9 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.LotAssignment
               Logger.Trace("[RangerPatrolAssignmentFragment:UfInitializeForm] oLot=" + oLot);
 
               PatrolModel oPatrolModel = new PatrolModel();
-              await oPatrolModel.RequestPatrolAssignment(oLot.CompanyLotID, bAllLotsForProperty);
+              // A request that could not be queued is not confirmed, and the screen stays open.
+              if (!await oPatrolModel.RequestPatrolAssignment(oLot.CompanyLotID, bAllLotsForProperty))
+                return;
 
               IAlertManager<RangerAlertType> oAlertManager = TinyIoCContainer.Current.Resolve<IAlertManager<RangerAlertType>>();
               // The alert manager may not be registered. In that case the notice is skipped, but

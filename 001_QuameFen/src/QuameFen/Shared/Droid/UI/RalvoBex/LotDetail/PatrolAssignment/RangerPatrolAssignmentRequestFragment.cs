@@ -77,9 +77,10 @@ namespace QuameFen.Shared.Droid.UI.RalvoBex.LotDetail.PatrolAssignment
 							Logger.Trace ("[RangerPatrolAssignmentFragment:UfInitializeForm] oLot=" + oLot);
 
 							var oPatrolModel = new PatrolModel();
-							// The request result is not checked; the confirmation below always
-							// follows.
-							await oPatrolModel.RequestPatrolAssignment (oLot.CompanyLotID, bAllLotsForProperty);
+							// A request that could not be queued is not confirmed, and the screen
+							// stays open.
+							if (!await oPatrolModel.RequestPatrolAssignment (oLot.CompanyLotID, bAllLotsForProperty))
+								return;
 
 							var oAlertManager = TinyIoCContainer.Current.Resolve<IAlertManager<RangerAlertType>>();
 							if(oAlertManager != null)
